@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class LUPCloseButton : MonoBehaviour {
+	/// <summary>
+	/// Acts on release only, not on press.
+	/// </summary>
+	void OnPress(bool isPressed) {	
+		if (!isPressed) {
+			GUID.instance.hideLevelUp();
+		}
+	}
+}
