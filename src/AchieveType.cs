@@ -1,0 +1,8 @@
+public enum AchieveType
+{
+	NONE,
+	COLLECT,
+	ENTITY,
+	ITEMSPRODUCED,
+	UNLOCK
+}

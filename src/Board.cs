@@ -1,0 +1,9 @@
+public class Board : GameWindow
+{
+	public static Board instance;
+
+	void Awake()
+	{
+		instance = this;
+	}
+}

@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The game clock in Unix seconds: the wall clock read once, at the first use, plus the game time run since then,
+/// so timers move with the frames the host runs.
+/// </summary>
+public class Clocks
+{
+	static readonly long start = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - (long)Time.time;
+
+	public static long time
+	{
+		get
+		{
+			return start + (long)Time.time;
+		}
+	}
+
+	/// <summary>
+	/// "h:mm:ss" from an hour up, else "mm:ss"; negative spans read as zero.
+	/// </summary>
+	public static string ConvertTime(long seconds)
+	{
+		if (seconds < 0)
+			seconds = 0;
+		long h = seconds / 3600, m = seconds / 60 % 60, s = seconds % 60;
+		return h > 0 ? string.Format("{0}:{1:00}:{2:00}", h, m, s) : string.Format("{0:00}:{1:00}", m, s);
+	}
+}

@@ -1,0 +1,14 @@
+public class DailyBonusWindow : GameWindow
+{
+	public bool Visible
+	{
+		get
+		{
+			return visible;
+		}
+		set
+		{
+			visible = value;
+		}
+	}
+}

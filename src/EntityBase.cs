@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public enum AnimationSituation { NONE, DEFAULT, CLICK, HARVEST, MOVEBACK, MOVEFORW, MOVELEFT, MOVERIGHT, RANDOMMOVE, RESURRECT, SPEEDUP, DESTROY }
+
+public enum AnimationType { STATIC, FRAME, PERCENT, SITUATION }
+
+public enum changeViewType { TODEFAULT, RANDOM, SERIESLY, MOVING, MOVINGBACK }
+
+public enum PlaintState { NONE, EMPTY, SOW, GROW, READY, HARVEST, BROKEN }
+
+public enum DropType { FIELD, TABLE }
+
+public enum EntityTypes { NONE, BUILDING, CAR, DEADPLANT, FACTORY, FLOWER_BUSH, FRUIT, FRUIT_TREE, GARDENBED, HOUSE, MAILBOX, MINE, MOB, PADDOCK, STONE, STORAGE, THRONE, TREE, WILD_DOCK }
+
+/// <summary>
+/// Base of every object on the farm: a state machine over the inspector's states, shown through the StatePlayer
+/// found on the object or its children.
+/// </summary>
+public abstract class EntityBase : MonoBehaviour
+{
+	static int next = 1000;
+	public static GameObject shopItem;
+
+	public int ID;
+	public EntityTypes WhoAmI;
+	public string defaultState;
+	public EntityStateType[] states;
+	public GameObject texturedObject;
+	public clickIco clickMe;
+	public string myBuilding;
+	public int territory_id;
+	public bool movable = true;
+	public int StackSlotMax = 10;
+	[NonSerialized] public StatePlayer player;
+	[NonSerialized] public Transform myTrans;
+	[NonSerialized] public EntityBase myBuildingObject;
+	[NonSerialized] public EntityStateType currentState;
+	[NonSerialized] public SituationView currentSituation;
+	[NonSerialized] public long currentTimer;
+	[NonSerialized] public float percent;
+	[NonSerialized] public bool lounched;
+	[NonSerialized] public bool openMenuOnStateChange;
+	[NonSerialized] public JSONObject serialized;
+	[NonSerialized] public bool changed;
+	[NonSerialized] public int collController;
+
+	public EntityBase()
+	{
+	}
+
+	/// <summary>
+	/// Each read hands out a fresh ID; assigning sets the ID the next read returns.
+	/// </summary>
+	public static int nextID
+	{
+		get { return next++; }
+		set { next = value; }
+	}
+
+	public void Awake()
+	{
+		myTrans = transform;
+		StatePlayer[] players = GetComponentsInChildren<StatePlayer>(true);
+		player = players.Length > 0 ? players[0] : null;
+		AfterWake();
+	}
+
+	public EntityStateType GetStateByName(string stateName)
+	{
+		if (states != null)
+		{
+			foreach (EntityStateType state in states)
+			{
+				if (state != null && state.name == stateName)
+				{
+					return state;
+				}
+			}
+		}
+		return null;
+	}
+
+	public bool ContainsSituation(AnimationSituation pSituation)
+	{
+		if (currentState != null && currentState.situations != null)
+		{
+			foreach (SituationView s in currentState.situations)
+			{
+				if (s.situation == pSituation)
+				{
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	public bool playAnimation(PercentView view, float timePlay = 0)
+	{
+		return player != null && player.playAnimation(view, timePlay);
+	}
+
+	public void dropItem(string itemType, int count, string pStatisticTag)
+	{
+		PlayerItems.AddItem(itemType, count, gameObject, false, false);
+	}
+
+	/// <summary>
+	/// Gives a newly placed entity its ID and marks it for saving again.
+	/// </summary>
+	public void afterPlaced()
+	{
+		if (ID == 0)
+		{
+			ID = nextID;
+		}
+		changed = true;
+	}
+
+	/// <summary>
+	/// True when the current state asks for the item shown by this icon (see EntityStateType.needIcon).
+	/// </summary>
+	public bool checkIcon(string iconName)
+	{
+		return currentState != null && !string.IsNullOrEmpty(iconName) && currentState.needIcon() == iconName;
+	}
+
+	public bool collided()
+	{
+		return false;
+	}
+
+	/// <summary>
+	/// The items the states unlocked up to pMaxLevel drop, coins, rubies and experience left out.
+	/// </summary>
+	public string[] getMyProduction(int pMaxLevel)
+	{
+		return production(level => level <= pMaxLevel);
+	}
+
+	public string[] getNewProduction(int pLevel)
+	{
+		return production(level => level == pLevel);
+	}
+
+	string[] production(Predicate<int> levelFits)
+	{
+		List<string> result = new List<string>();
+		if (states != null)
+		{
+			foreach (EntityStateType state in states)
+			{
+				if (state == null || state.dropItems == null || !levelFits(state.requiredLevel))
+				{
+					continue;
+				}
+				foreach (EntityDropItem drop in state.dropItems)
+				{
+					string item = drop.itemType;
+					if (!string.IsNullOrEmpty(item) && item != PlayerItems.coinName && item != PlayerItems.rubyName && item != PlayerItems.ExperienceName && !result.Contains(item))
+					{
+						result.Add(item);
+					}
+				}
+			}
+		}
+		return result.ToArray();
+	}
+
+	/// <summary>
+	/// The nearest other entity of the same name; with pSameState it must also be in the same action state.
+	/// </summary>
+	public static EntityBase findNearSimilar(EntityBase entity, bool pSameState)
+	{
+		if (entity == null || PlayerEntities.instance == null)
+		{
+			return null;
+		}
+		EntityBase best = null;
+		float bestDistance = float.MaxValue;
+		PlaintState state = entity.ActionState();
+		foreach (EntityBase other in PlayerEntities.getEnteties())
+		{
+			if (other == entity || other.name != entity.name || (pSameState && other.ActionState() != state))
+			{
+				continue;
+			}
+			float distance = Vector3.SqrMagnitude(other.transform.position - entity.transform.position);
+			if (distance < bestDistance)
+			{
+				bestDistance = distance;
+				best = other;
+			}
+		}
+		return best;
+	}
+
+	public abstract PlaintState ActionState();
+	public abstract void Affect(AnimationSituation pAction);
+	public abstract void AfterWake();
+	public abstract void AttachToParent();
+	public abstract void boost();
+	public abstract int boostPrice();
+	public abstract bool canAffect(AnimationSituation pAction);
+	public abstract void ChangeState(string stateName);
+	public abstract void ChangeViewState(AnimationSituation pSituation);
+	public abstract void harvest();
+	public abstract void Hide();
+	public abstract bool IsReadyForDrop(DropType dropType = DropType.FIELD);
+	public abstract void LoadParameters(JSONObject data);
+	public abstract void lounch(bool forcibly = false);
+	public abstract void NextState();
+	public abstract void OnClick();
+	public abstract void placed();
+	public abstract bool revert { get; set; }
+	public abstract JSONObject Serialize();
+	public abstract bool setJob(string pName);
+	public abstract void Show();
+	public abstract void stop();
+}

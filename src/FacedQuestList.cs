@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FacedQuestList : MonoBehaviour
+{
+	public void init()
+	{
+	}
+
+	public void checkAll()
+	{
+	}
+}

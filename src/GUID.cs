@@ -1,0 +1,184 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Holds the scene's windows and opens or closes them for the other scripts. Hint and SeedMenu are taken from the
+/// inspector fields hintWindow and seedMenu in Awake.
+/// </summary>
+public class GUID : MonoBehaviour
+{
+	public static GUID instance;
+	public static GameObject currentWindow;
+	public static GameWindow Hint;
+	public static SeedMenuContainer SeedMenu;
+
+	public GameWindow hintWindow;
+	public SeedMenuContainer seedMenu;
+	public MessageWindow messageWindow;
+	public LUWindow levelUpWindow;
+	public EntityCar Car;
+	public BankWindow Bank;
+	public TownShop townShopWindow;
+	public WharfWindow wharfWindow;
+	public DailyBonusWindow bonusWindow;
+	public UIFilledSprite BgFill;
+	public DropContainer DropContainer;
+	public FacedQuestList facedQList;
+	public GameWindow buyTerrWND, repairWindow, friendsMenu, friendsWindow, storyWind, rateWnd, casinoWindow, wharfRewardWindow, presents;
+	public bool blackScreen;
+
+	void Awake()
+	{
+		instance = this;
+		Hint = hintWindow;
+		SeedMenu = seedMenu;
+	}
+
+	static void Toggle(GameWindow window, bool show)
+	{
+		if (window != null)
+			window.visible = show;
+	}
+
+	public void message(string title, string text, string p3 = "", string p4 = "")
+	{
+		if (messageWindow == null)
+			return;
+		messageWindow.init(title, text, string.IsNullOrEmpty(p3) ? "CLOSE" : p3);
+		messageWindow.visible = true;
+	}
+
+	public void showLevelUp()
+	{
+		if (levelUpWindow != null)
+			levelUpWindow.visible = true;
+	}
+
+	public void hideLevelUp()
+	{
+		if (levelUpWindow != null && levelUpWindow.visible)
+			levelUpWindow.visible = false;
+	}
+
+	public void showPresents()
+	{
+		Toggle(presents, true);
+	}
+
+	public void hidePresents()
+	{
+		Toggle(presents, false);
+	}
+
+	public void showRepairWindow(EntityBase entity, string mode)
+	{
+		Toggle(repairWindow, true);
+	}
+
+	public void showTerrainWindow(closedTerrain terrain)
+	{
+		Toggle(buyTerrWND, true);
+	}
+
+	public void showTerrainWindow(int territoryId)
+	{
+		Toggle(buyTerrWND, true);
+	}
+
+	public void hideTerrainWindow(bool pFlag)
+	{
+		Toggle(buyTerrWND, false);
+	}
+
+	public void showMobQuest(EntityBase entity)
+	{
+		Toggle(QuestWindow.instance, true);
+	}
+
+	public void hideMobQuest()
+	{
+		Toggle(QuestWindow.instance, false);
+	}
+
+	public void ShowStore(bool visible)
+	{
+		Toggle(Store.instance, visible);
+	}
+
+	public void ShowStoreInc()
+	{
+		Toggle(StoreInc.instance, true);
+	}
+
+	public void HideStoreInc()
+	{
+		Toggle(StoreInc.instance, false);
+	}
+
+	public void OpenBoard()
+	{
+		Toggle(Board.instance, true);
+	}
+
+	public void CloseBoard()
+	{
+		Toggle(Board.instance, false);
+	}
+
+	public void CloseShop()
+	{
+		Toggle(Shop.instance, false);
+	}
+
+	public void HideBank()
+	{
+		Toggle(Bank, false);
+	}
+
+	public void callFriends(bool visible)
+	{
+		Toggle(friendsMenu, visible);
+	}
+
+	public void HideInviteFriends()
+	{
+		Toggle(friendsWindow, false);
+	}
+
+	public void hideRateWindow()
+	{
+		Toggle(rateWnd, false);
+	}
+
+	public void showDailyBonusWindow()
+	{
+		Toggle(bonusWindow, true);
+	}
+
+	public void ShowBank(string itemName, bool pFlag, string from)
+	{
+	}
+
+	public void showTownShop(EntityShop shop)
+	{
+	}
+
+	public void notEnought(ItemPrice[] required, EntityBase entity, string pName)
+	{
+	}
+
+	public IEnumerator notEnoughtDelay(string itemName, int count, string from)
+	{
+		yield break;
+	}
+
+	public void lastSeed(List<string> seeds, EntityBase entity, string pName)
+	{
+	}
+
+	public void showLoadNetProfileWindow(Action onLoad, Action onCancel)
+	{
+	}
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// A window shown and hidden through <see cref="visible"/>, as MessageWindow is: input is off while it is open,
+/// its ShowHideTweener (when attached) animates it, and OnHide (sent by the tweener, or called directly) deactivates
+/// it and turns input back on.
+/// </summary>
+public class GameWindow : MonoBehaviour
+{
+	public bool visible
+	{
+		get
+		{
+			return gameObject.activeSelf;
+		}
+		set
+		{
+			ShowHideTweener tw = GetComponent<ShowHideTweener>();
+			if (value)
+			{
+				if (Control.instance != null)
+					Control.Disable();
+				gameObject.SetActive(true);
+				if (tw)
+					tw.Show();
+				return;
+			}
+			if (!gameObject.activeSelf)
+				return;
+			if (tw)
+				tw.Hide();
+			else
+				OnHide();
+		}
+	}
+
+	void OnHide()
+	{
+		gameObject.SetActive(false);
+		if (Control.instance != null)
+			Control.Enable();
+	}
+}

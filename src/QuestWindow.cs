@@ -1,0 +1,9 @@
+public class QuestWindow : GameWindow
+{
+	public static QuestWindow instance;
+
+	void Awake()
+	{
+		instance = this;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Scene : MonoBehaviour
+{
+	public static Scene instance;
+
+	void Awake()
+	{
+		instance = this;
+	}
+}

@@ -1,0 +1,9 @@
+public class Shop : GameWindow
+{
+	public static Shop instance;
+
+	void Awake()
+	{
+		instance = this;
+	}
+}

@@ -1,0 +1,9 @@
+public class Store : GameWindow
+{
+	public static Store instance;
+
+	void Awake()
+	{
+		instance = this;
+	}
+}

@@ -1,0 +1,9 @@
+public class StoreInc : GameWindow
+{
+	public static StoreInc instance;
+
+	void Awake()
+	{
+		instance = this;
+	}
+}

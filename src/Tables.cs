@@ -1,0 +1,6 @@
+public class Tables : TableBase
+{
+	public static void Load()
+	{
+	}
+}

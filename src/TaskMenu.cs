@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TaskMenu : MonoBehaviour
+{
+	public void init(EntityBase entity, bool pFlag)
+	{
+	}
+}

@@ -1,0 +1,9 @@
+public class TownShop : GameWindow
+{
+	public static TownShop instance;
+
+	void Awake()
+	{
+		instance = this;
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// The icon over an entity on a friend's farm; tapping it helps with that entity.
+/// </summary>
+public class clickIco : MonoBehaviour
+{
+	public void go(EntityBase entity)
+	{
+		gameObject.SetActive(false);
+	}
+}
