@@ -243,6 +243,7 @@ public class NetworkProfile : MonoBehaviour
 			{
 				Game.ErrorWhileLoading = true;
 				GUID.instance.message(Language.GetValue("INTERNET"), Language.GetValue("NOT_CONNECTED"));
+				data.Clear();
 				loaded = false;
 				break;
 			}
