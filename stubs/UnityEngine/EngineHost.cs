@@ -94,6 +94,9 @@ namespace UnityEngine
 			}
 			comps.RemoveAll(c => c.destroyed);
 			objects.RemoveAll(g => g.destroyed);
+			// A quitting application still finishes the requests it sent, such as a last save.
+			if (QuitRequested)
+				WWW.Settle();
 		}
 
 		private static void Each(Component[] list, string message)
