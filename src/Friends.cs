@@ -9,6 +9,9 @@ public class Friend
 	public int works;
 }
 
+/// <summary>
+/// The player's friends, saved as the list of their ids.
+/// </summary>
 public class Friends : MonoBehaviour
 {
 	public static Friends instance;
@@ -31,5 +34,25 @@ public class Friends : MonoBehaviour
 
 	public void unSerialize()
 	{
+		friends.Clear();
+		foreach (JSONObject id in new JSONObject(SerializedData).list)
+		{
+			Friend friend = new Friend();
+			friend.FBid = id.str;
+			friends[id.str] = friend;
+		}
+	}
+
+	public static string Serialize()
+	{
+		JSONObject ids = new JSONObject(JSONObject.Type.ARRAY);
+		foreach (string id in instance.friends.Keys)
+		{
+			JSONObject item = new JSONObject(JSONObject.Type.STRING);
+			item.str = id;
+			ids.Add(item);
+		}
+		SerializedData = ids.print();
+		return SerializedData;
 	}
 }

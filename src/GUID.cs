@@ -27,6 +27,9 @@ public class GUID : MonoBehaviour
 	public DropContainer DropContainer;
 	public FacedQuestList facedQList;
 	public GameWindow buyTerrWND, repairWindow, friendsMenu, friendsWindow, storyWind, rateWnd, casinoWindow, wharfRewardWindow, presents;
+	public GameWindow loadNetProfileWindow;
+	public ButtonClick loadNetProfileYes, loadNetProfileNo;
+	public UILabel coinLabel, rubyLabel;
 	public bool blackScreen;
 
 	void Awake()
@@ -34,6 +37,18 @@ public class GUID : MonoBehaviour
 		instance = this;
 		Hint = hintWindow;
 		SeedMenu = seedMenu;
+		PlayerItems.ItemsUpdatedEvent += ShowItems;
+	}
+
+	void OnDestroy()
+	{
+		PlayerItems.ItemsUpdatedEvent -= ShowItems;
+	}
+
+	void ShowItems()
+	{
+		coinLabel.text = PlayerItems.itemCount(PlayerItems.coinName).ToString();
+		rubyLabel.text = PlayerItems.itemCount(PlayerItems.rubyName).ToString();
 	}
 
 	static void Toggle(GameWindow window, bool show)
@@ -178,7 +193,13 @@ public class GUID : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// Offers the profile found for this device: the yes button loads it, the no button drops it.
+	/// </summary>
 	public void showLoadNetProfileWindow(Action onLoad, Action onCancel)
 	{
+		loadNetProfileYes.clickAction = delegate { loadNetProfileWindow.visible = false; onLoad(); };
+		loadNetProfileNo.clickAction = delegate { loadNetProfileWindow.visible = false; onCancel(); };
+		loadNetProfileWindow.visible = true;
 	}
 }

@@ -1,13 +1,36 @@
+using System.Collections;
 using UnityEngine;
 
+/// <summary>
+/// The start of the game: reads the tables and loads the player's farm, then looks once for a profile tied to
+/// this device.
+/// </summary>
 public class Game : MonoBehaviour
 {
 	public static bool ErrorWhileLoading;
 	public static int freeSpeedUpTime;
 	public static string gameName = string.Empty;
 
+	IEnumerator Start()
+	{
+		Mage.Init();
+		NetworkProfile.loadMyProfile(WrapperBase.myAcc);
+		while (!Profile.Loaded)
+			yield return null;
+		yield return NetworkProfile.instance.StartCoroutine(NetworkProfile.instance.CheckTransfer());
+	}
+
+	/// <summary>
+	/// Runs when a farm has finished loading: starts every entity the load put in the scene.
+	/// </summary>
 	public static void DoGameLoaded()
 	{
+		foreach (EntityBase entity in Entities.allEnteties)
+		{
+			if (entity)
+				entity.lounch();
+		}
+		Log("game loaded: " + (Profile.MyFarm ? "own farm" : "farm of " + Profile.curFriend.FBid));
 	}
 
 	public static void Log(string message)

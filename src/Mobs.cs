@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
-/// The visiting characters of the farm and their saved quests (serializedQuests).
+/// The visiting characters of the farm and their saved state (serializedQuests: one record per visitor, as
+/// EntityMOB.Serialize writes it).
 /// </summary>
 public static class Mobs
 {
@@ -22,7 +24,35 @@ public static class Mobs
 		needReSerialize = true;
 	}
 
+	public static string Serialize()
+	{
+		if (needReSerialize || string.IsNullOrEmpty(serializedQuests))
+		{
+			JSONObject list = new JSONObject(JSONObject.Type.ARRAY);
+			mobs.RemoveAll(mob => mob == null);
+			foreach (EntityMOB mob in mobs)
+				list.Add(mob.Serialize());
+			serializedQuests = list.print();
+			needReSerialize = false;
+		}
+		return serializedQuests;
+	}
+
+	/// <summary>
+	/// Hands each saved record to the visitor of that name in the scene.
+	/// </summary>
 	public static void Unserialize()
 	{
+		JSONObject list = new JSONObject(serializedQuests);
+		EntityMOB[] inScene = Scene.instance.GetComponentsInChildren<EntityMOB>(true);
+		foreach (JSONObject data in list.list)
+		{
+			foreach (EntityMOB mob in inScene)
+			{
+				if (data.HasField("asset") && mob.name == data.GetField("asset").str)
+					mob.LoadParameters(data);
+			}
+		}
+		needReSerialize = false;
 	}
 }

@@ -26,7 +26,46 @@ public class Profile : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// Posts every profile key of the own, loaded farm to the server under the player's id; a friend's farm or a
+	/// farm still loading is not saved.
+	/// </summary>
 	public void saveNow(bool pFlag1, bool pFlag2, string reason)
 	{
+		if (!Loaded || !MyFarm)
+			return;
+		WWWForm form = new WWWForm();
+		foreach (string key in keys)
+			form.AddField(key, Serialize(key));
+		Game.Log("save " + reason);
+		new WWW(Server + ServerURL + "?id=" + WrapperBase.myAcc.FBid + "&mode=SAVE", form);
+	}
+
+	/// <summary>
+	/// The text of one key, from the owner that NetworkProfile.doloadMyProfile restores it into.
+	/// </summary>
+	static string Serialize(string key)
+	{
+		switch (key)
+		{
+			case "entities": return PlayerEntities.Serialize();
+			case "store": return EntityStorage.instance.Serialize().print();
+			case "mobs": return Mobs.Serialize();
+			case "terrains": return Terrains.instance.Serialize();
+			case "sections": return Sections.SerializedObjects;
+			case "items": return PlayerItems.Serialize();
+			case "FB": return WrapperBase.Serialize();
+			case "Friends": return Friends.Serialize();
+			case "quests": return Quests.serializedQuests;
+			case "car": return EntityCar.serializedCar;
+			case "profile": return Player.Serialize();
+			case "story": return StoryList.Serialize();
+			case "flowers": return FlowersProcessor.serialize(true);
+			case "gift": return Gifts.serializedData;
+			case "ac": return Achives.Serialize();
+			case "lang": return Language.curLang;
+			case "maxID": return EntityBase.nextID.ToString();
+			default: return string.Empty;
+		}
 	}
 }
