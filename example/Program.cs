@@ -1,15 +1,31 @@
+using System;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The host's part: builds the scene a Unity scene file would hold, then runs frames.
+/// Starts the game the way the Unity player would: builds the scene, runs frames and feeds the typed commands
+/// (from standard input, or from the file given as the argument). Profiles live in a folder kept between runs,
+/// first copied from profiles/; delete it to start over.
 /// </summary>
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		EngineHost.BeginScene();
-		EngineHost.EndScene();
-		EngineHost.Run(0.5f);
+		string folder = Path.Combine(Path.GetTempPath(), "farm-example-profiles");
+		if (!Directory.Exists(folder))
+			FarmScene.Copy(Path.Combine(AppContext.BaseDirectory, "profiles"), folder);
+		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+		using (FarmScene scene = FarmScene.Start(folder))
+		{
+			Host host = new Host(Console.Out);
+			string line;
+			while ((line = input.ReadLine()) != null)
+			{
+				Console.WriteLine("> " + line);
+				if (!host.Execute(line))
+					break;
+			}
+		}
 		return 0;
 	}
 }

@@ -1,0 +1,293 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// What the Unity scene file would hold: every object the game reaches, with its inspector values, the entity
+/// prefabs, and the profile server stand-in the game loads from (started over a folder of profiles).
+/// </summary>
+public class FarmScene : IDisposable
+{
+	public const int GroundLayer = 8, ClickableLayer = 9, ChildClickableLayer = 10, CatchLayer = 11;
+
+	public GameServer server;
+	public Transform gui, hud;
+
+	/// <summary>
+	/// Builds the scene over the profiles in folder for the player playerId and runs it until the farm has loaded.
+	/// </summary>
+	public static FarmScene Start(string folder, string playerId = "player1")
+	{
+		FarmScene scene = new FarmScene();
+		scene.Build(folder, playerId);
+		scene.WaitLoaded();
+		return scene;
+	}
+
+	/// <summary>
+	/// Runs frames until a farm has finished loading (or 10 s of game time have passed).
+	/// </summary>
+	public void WaitLoaded()
+	{
+		for (int i = 0; i < 300 && !Profile.Loaded; i++)
+			EngineHost.Step(1f / 30f);
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+	}
+
+	public void Build(string folder, string playerId)
+	{
+		EngineHost.Reset();
+		// A new scene starts as a new run of the game would: nothing loaded yet.
+		Profile.Loaded = false;
+		NetworkProfile.Loading = false;
+		Game.ErrorWhileLoading = false;
+		server = new GameServer(folder);
+		Profile.Server = server.Start();
+		Profile.ServerURL = "/profile";
+		Game.gameName = "farm";
+		Game.freeSpeedUpTime = 60;
+
+		EngineHost.BeginScene();
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(10, 20, 10);
+		camera.AddComponent<Camera>();
+		camera.AddComponent<IsoCameraZoom>();
+		camera.AddComponent<AudioSource>();
+		SoundControl sound = camera.AddComponent<SoundControl>();
+		sound.music = new AudioClip[] { Clip("music") };
+		sound.coinSound = Clip("coin");
+		sound.expSound = Clip("experience");
+		sound.buttonSound = Clip("button");
+		sound.buildSound = Clip("build");
+
+		gui = new GameObject("UI Root").transform;
+		gui.gameObject.AddComponent<UIRoot>();
+		Camera guiCamera = Add<Camera>("GUI Camera", gui);
+		hud = Add<UIAnchor>("HUD", gui).transform;
+
+		GameObject player = new GameObject("Player");
+		player.AddComponent<Player>();
+		PlayerExperience experience = player.AddComponent<PlayerExperience>();
+		experience.types = ExperienceTable();
+		player.AddComponent<PlayerItems>();
+		player.AddComponent<PlayerEntities>();
+
+		Transform world = Add<Scene>("Scene", null).transform;
+		Box(Add<Transform>("Ground", world).gameObject, new Vector3(10, -0.1f, 10), new Vector3(60, 0.1f, 60), GroundLayer);
+		Terrains terrains = Add<Terrains>("Terrains", world);
+		for (int i = 0; i < 2; i++)
+			Box(Add<closedTerrain>("Territory" + i, terrains.transform).gameObject, new Vector3(10 + 20 * i, 0, 10), new Vector3(20, 0.1f, 20), GroundLayer);
+		Add<Sections>("Sections", world);
+		EntityStorage storage = Entity<EntityStorage>("Storage", world, State("storage", PlaintState.NONE, "storage"));
+		storage.needMaterials = new ItemPrice[] { new ItemPrice("wood", 0), new ItemPrice("stone", 0), new ItemPrice("metal", 0) };
+		storage.transform.position = new Vector3(4, 0, 4);
+
+		Control control = Add<Control>("Control", null);
+		control.groundMask = 1 << GroundLayer;
+		control.clickableMask = 1 << ClickableLayer;
+		control.childClickableMask = 1 << ChildClickableLayer;
+		control.catchMask = 1 << CatchLayer;
+		control.moveMask = 1 << GroundLayer;
+		control.affectMask = 1 << ClickableLayer;
+		control.plantMenu = Add<SeedMenuContainer>("SeedMenu", hud).gameObject;
+		control.taskMenu = Add<TaskMenu>("TaskMenu", hud);
+		control.animalHelp = Add<AnimalHelp>("AnimalHelp", hud);
+		control.animalHint = Add<AnimalHint>("AnimalHint", hud);
+		control.timerBar = Add<TimerBar>("TimerBar", hud);
+
+		GUID guid = Add<GUID>("GUID", gui);
+		guid.coinLabel = Label("Coins", hud);
+		guid.rubyLabel = Label("Rubies", hud);
+		guid.seedMenu = control.plantMenu.GetComponent<SeedMenuContainer>();
+		guid.BgFill = Add<UIFilledSprite>("BgFill", gui);
+		guid.hintWindow = Add<GameWindow>("HintWindow", gui);
+		guid.messageWindow = MessageWindow();
+		guid.bonusWindow = Add<DailyBonusWindow>("DailyBonusWindow", gui);
+		guid.friendsMenu = Add<GameWindow>("FriendsMenu", gui);
+		guid.loadNetProfileWindow = Add<GameWindow>("LoadNetProfileWindow", gui);
+		guid.loadNetProfileYes = Add<ButtonClick>("LoadNetProfileYes", guid.loadNetProfileWindow.transform);
+		guid.loadNetProfileNo = Add<ButtonClick>("LoadNetProfileNo", guid.loadNetProfileWindow.transform);
+
+		ExpBar bar = Add<ExpBar>("ExpBar", hud);
+		bar.Fill = Add<UISprite>("Fill", bar.transform);
+		bar.expLabel = Label("Experience", bar.transform);
+		bar.levelLabel = Label("Level", bar.transform);
+		bar.FillMinWidth = 20;
+		bar.FillMaxWitdh = 420;
+		DragButton friendsButton = Add<DragButton>("DragButton", hud);
+		friendsButton.icon = Add<UISprite>("Icon", friendsButton.transform);
+		Add<DragRotateBar>("DragRotateBar", hud);
+
+		preloader loader = Add<preloader>("Preloader", gui);
+		loader.texture = Add<UITexture>("Splash", loader.transform);
+		loader.disabling = new UIAnchor[] { hud.GetComponent<UIAnchor>() };
+
+		GameObject game = new GameObject("Game");
+		game.AddComponent<NetworkProfile>();
+		game.AddComponent<Profile>().defaultEntities = Resources.Load<TextAsset>("entities");
+		game.AddComponent<WrapperBase>().playerId = playerId;
+		game.AddComponent<Friends>();
+		game.AddComponent<Entities>().prefabs = Prefabs();
+		game.AddComponent<StoryList>();
+		game.AddComponent<Gifts>();
+		FlowersProcessor flowers = game.AddComponent<FlowersProcessor>();
+		flowers.flowerSettings = new flowerSetting[0];
+		game.AddComponent<Chestprocessor>();
+		Mage mage = game.AddComponent<Mage>();
+		mage.mainCamera = camera.GetComponent<Camera>();
+		mage.GUICamera = guiCamera;
+		mage.loader = loader;
+		game.AddComponent<Game>();
+
+		foreach (Component window in new Component[] { guid.BgFill, guid.hintWindow, guid.messageWindow, guid.bonusWindow, guid.friendsMenu, guid.loadNetProfileWindow, control.plantMenu.transform, control.taskMenu, control.animalHelp, control.animalHint, control.timerBar })
+			window.gameObject.SetActive(false);
+		EngineHost.EndScene();
+	}
+
+	MessageWindow MessageWindow()
+	{
+		MessageWindow window = Add<MessageWindow>("MessageWindow", gui);
+		LUWindowTween tween = window.gameObject.AddComponent<LUWindowTween>();
+		tween.RotateContainer = Add<Transform>("Rotate", window.transform);
+		tween.FrameContainer = Add<Transform>("Frame", window.transform);
+		window.nameLabel = Label("Title", tween.FrameContainer);
+		window.message = Label("Message", tween.RotateContainer);
+		window.buttonName = Label("ButtonLabel", Add<CloseMessageWindow>("CloseButton", tween.RotateContainer).transform);
+		return window;
+	}
+
+	static ExperienceType[] ExperienceTable()
+	{
+		List<ExperienceType> types = new List<ExperienceType>();
+		List<string[]> rows = Tables.Read("experience");
+		for (int i = 1; i < rows.Count; i++)
+		{
+			ExperienceType type = new ExperienceType();
+			type.experience = TableBase.GetInt(rows[i], 0);
+			type.Bonus = TableBase.GetPrice(TableBase.GetCell(rows[i], 1));
+			types.Add(type);
+		}
+		return types.ToArray();
+	}
+
+	/// <summary>
+	/// The entity prefabs the layouts and profiles name.
+	/// </summary>
+	GameObject[] Prefabs()
+	{
+		Transform root = new GameObject("Prefabs").transform;
+		List<GameObject> prefabs = new List<GameObject>();
+		EntityHouse house = Entity<EntityHouse>("House", root, State("house", PlaintState.NONE, "house"));
+		house.transform.position = new Vector3(8, 0, 8);
+		prefabs.Add(house.gameObject);
+
+		EntityGarbage stone = Entity<EntityGarbage>("Stone", root, State("stone", PlaintState.READY, "stone"), State("broken", PlaintState.HARVEST, "stone_broken"));
+		stone.WhoAmI = EntityTypes.STONE;
+		stone.states[0].nextState = "broken";
+		stone.states[0].dropItems = new EntityDropItem[] { Drop("stone", 1, 3), Drop("experience", 5, 6) };
+		stone.states[1].requiredItems = new ItemPrice[] { new ItemPrice("pickaxe", 1) };
+		prefabs.Add(stone.gameObject);
+
+		prefabs.Add(Entity<EntityThrone>("Throne", root, State("throne", PlaintState.NONE, "throne")).gameObject);
+		foreach (GameObject prefab in prefabs)
+			EngineHost.MakePrefab(prefab);
+		return prefabs.ToArray();
+	}
+
+	/// <summary>
+	/// An entity as its prefab holds it: a clickable box, and a child view playing its clips.
+	/// </summary>
+	static T Entity<T>(string name, Transform parent, params EntityStateType[] states) where T : EntityBase
+	{
+		T entity = Add<T>(name, parent);
+		entity.states = states;
+		entity.defaultState = states[0].name;
+		GameObject view = new GameObject("view");
+		view.transform.parent = entity.transform;
+		view.AddComponent<LibUniSWF.SpriteSheet>();
+		view.AddComponent<SpriteSheetMovieClipBehaviour>();
+		entity.texturedObject = view;
+		Box(entity.gameObject, Vector3.zero, Vector3.one, ClickableLayer);
+		return entity;
+	}
+
+	static EntityStateType State(string name, PlaintState plaintState, params string[] views)
+	{
+		EntityStateType state = new EntityStateType();
+		state.name = name;
+		state.nextState = name;
+		state.plaintState = plaintState;
+		SituationView situation = new SituationView();
+		situation.situation = AnimationSituation.DEFAULT;
+		situation.animation = AnimationType.STATIC;
+		situation.views = new PercentView[views.Length];
+		for (int i = 0; i < views.Length; i++)
+		{
+			situation.views[i] = new PercentView();
+			situation.views[i].name = views[i];
+		}
+		state.situations = new SituationView[] { situation };
+		return state;
+	}
+
+	static EntityDropItem Drop(string item, int min, int max)
+	{
+		EntityDropItem drop = new EntityDropItem(item);
+		drop.minCount = min;
+		drop.maxCount = max;
+		return drop;
+	}
+
+	static void Box(GameObject go, Vector3 position, Vector3 size, int layer)
+	{
+		go.transform.position = position;
+		go.transform.localScale = size;
+		go.layer = layer;
+		go.AddComponent<Collider>();
+	}
+
+	static AudioClip Clip(string name)
+	{
+		AudioClip clip = new AudioClip();
+		clip.name = name;
+		return clip;
+	}
+
+	static UILabel Label(string name, Transform parent)
+	{
+		return Add<UILabel>(name, parent);
+	}
+
+	static T Add<T>(string name, Transform parent) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+			go.transform.parent = parent;
+		return typeof(T) == typeof(Transform) ? go.transform as T : go.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// A fresh copy of a profiles folder in a new temporary directory.
+	/// </summary>
+	public static string CopyProfiles(string source)
+	{
+		string target = Path.Combine(Path.GetTempPath(), "farm-profiles-" + Guid.NewGuid().ToString("N"));
+		Copy(source, target);
+		return target;
+	}
+
+	public static void Copy(string source, string target)
+	{
+		Directory.CreateDirectory(target);
+		foreach (string file in Directory.GetFiles(source))
+			File.Copy(file, Path.Combine(target, Path.GetFileName(file)), true);
+		foreach (string dir in Directory.GetDirectories(source))
+			Copy(dir, Path.Combine(target, Path.GetFileName(dir)));
+	}
+}
