@@ -127,8 +127,24 @@ public abstract class EntityBase : MonoBehaviour
 		return currentState != null && !string.IsNullOrEmpty(iconName) && currentState.needIcon() == iconName;
 	}
 
+	/// <summary>
+	/// True when this entity's ground box (its position and scale) overlaps another entity's.
+	/// </summary>
 	public bool collided()
 	{
+		foreach (EntityBase other in PlayerEntities.getEnteties())
+		{
+			if (other == this || other.transform.parent == transform)
+			{
+				continue;
+			}
+			Vector3 a = transform.position, b = other.transform.position;
+			Vector3 sa = transform.lossyScale, sb = other.transform.lossyScale;
+			if (System.Math.Abs(a.x - b.x) * 2 < sa.x + sb.x && System.Math.Abs(a.z - b.z) * 2 < sa.z + sb.z)
+			{
+				return true;
+			}
+		}
 		return false;
 	}
 

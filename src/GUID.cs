@@ -27,7 +27,8 @@ public class GUID : MonoBehaviour
 	public DropContainer DropContainer;
 	public FacedQuestList facedQList;
 	public GameWindow buyTerrWND, repairWindow, friendsMenu, friendsWindow, storyWind, rateWnd, casinoWindow, wharfRewardWindow, presents;
-	public GameWindow loadNetProfileWindow;
+	public GameWindow loadNetProfileWindow, notEnoughWindow;
+	public HintItem[] notEnoughItems;
 	public ButtonClick loadNetProfileYes, loadNetProfileNo;
 	public UILabel coinLabel, rubyLabel;
 	public bool blackScreen;
@@ -180,8 +181,18 @@ public class GUID : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// Opens the not-enough window listing the items required, each with what the player holds.
+	/// </summary>
 	public void notEnought(ItemPrice[] required, EntityBase entity, string pName)
 	{
+		for (int i = 0; i < notEnoughItems.Length; i++)
+		{
+			notEnoughItems[i].gameObject.SetActive(i < required.Length);
+			if (i < required.Length)
+				notEnoughItems[i].init(required[i]);
+		}
+		notEnoughWindow.visible = true;
 	}
 
 	public IEnumerator notEnoughtDelay(string itemName, int count, string from)

@@ -11,7 +11,12 @@ public class Gifts : MonoBehaviour
 		instance = this;
 	}
 
+	/// <summary>
+	/// Shows the mailbox full ("gift" state) while presents wait in serializedData, else in its default state.
+	/// </summary>
 	public void checkBoxState()
 	{
+		if (mailBoxObject)
+			mailBoxObject.ChangeState(new JSONObject(serializedData).list.Count > 0 ? "gift" : mailBoxObject.defaultState);
 	}
 }
