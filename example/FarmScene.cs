@@ -87,6 +87,7 @@ public class FarmScene : IDisposable
 		EntityStorage storage = Entity<EntityStorage>("Storage", world, State("storage", PlaintState.NONE, "storage"));
 		storage.needMaterials = new ItemPrice[] { new ItemPrice("wood", 0), new ItemPrice("stone", 0), new ItemPrice("metal", 0) };
 		storage.transform.position = new Vector3(4, 0, 4);
+		Entity<EntityMailBox>("MailBox", world, State("mailbox", PlaintState.NONE, "mailbox"), State("gift", PlaintState.NONE, "mailbox_gift")).transform.position = new Vector3(2, 0, 8);
 
 		Control control = Add<Control>("Control", null);
 		control.groundMask = 1 << GroundLayer;
@@ -113,6 +114,16 @@ public class FarmScene : IDisposable
 		guid.loadNetProfileWindow = Add<GameWindow>("LoadNetProfileWindow", gui);
 		guid.loadNetProfileYes = Add<ButtonClick>("LoadNetProfileYes", guid.loadNetProfileWindow.transform);
 		guid.loadNetProfileNo = Add<ButtonClick>("LoadNetProfileNo", guid.loadNetProfileWindow.transform);
+		guid.notEnoughWindow = Add<GameWindow>("NotEnoughWindow", gui);
+		guid.notEnoughItems = new HintItem[3];
+		for (int i = 0; i < guid.notEnoughItems.Length; i++)
+			guid.notEnoughItems[i] = Hint("Need" + i, guid.notEnoughWindow.transform);
+		StoreInc storeInc = Add<StoreInc>("StoreIncWindow", gui);
+		guid.facedQList = Add<FacedQuestList>("QuestList", hud);
+		guid.DropContainer = Add<DropContainer>("Drops", hud);
+		guid.DropContainer.dropPrefab = Add<DropSprite>("DropSprite", null);
+		guid.DropContainer.dropPrefab.gameObject.AddComponent<UISprite>();
+		EngineHost.MakePrefab(guid.DropContainer.dropPrefab.gameObject);
 
 		ExpBar bar = Add<ExpBar>("ExpBar", hud);
 		bar.Fill = Add<UISprite>("Fill", bar.transform);
@@ -145,9 +156,11 @@ public class FarmScene : IDisposable
 		mage.loader = loader;
 		game.AddComponent<Game>();
 
-		foreach (Component window in new Component[] { guid.BgFill, guid.hintWindow, guid.messageWindow, guid.bonusWindow, guid.friendsMenu, guid.loadNetProfileWindow, control.plantMenu.transform, control.taskMenu, control.animalHelp, control.animalHint, control.timerBar })
+		foreach (Component window in new Component[] { guid.notEnoughWindow, guid.BgFill, guid.hintWindow, guid.messageWindow, guid.bonusWindow, guid.friendsMenu, guid.loadNetProfileWindow, control.plantMenu.transform, control.taskMenu, control.animalHelp, control.animalHint, control.timerBar })
 			window.gameObject.SetActive(false);
 		EngineHost.EndScene();
+		// Windows found through their instance wake up once, then start hidden.
+		storeInc.gameObject.SetActive(false);
 	}
 
 	MessageWindow MessageWindow()
@@ -187,30 +200,70 @@ public class FarmScene : IDisposable
 		house.transform.position = new Vector3(8, 0, 8);
 		prefabs.Add(house.gameObject);
 
-		EntityGarbage stone = Entity<EntityGarbage>("Stone", root, State("stone", PlaintState.READY, "stone"), State("broken", PlaintState.HARVEST, "stone_broken"));
-		stone.WhoAmI = EntityTypes.STONE;
-		stone.states[0].nextState = "broken";
-		stone.states[0].dropItems = new EntityDropItem[] { Drop("stone", 1, 3), Drop("experience", 5, 6) };
-		stone.states[1].requiredItems = new ItemPrice[] { new ItemPrice("pickaxe", 1) };
-		prefabs.Add(stone.gameObject);
+		prefabs.Add(Garbage("Stone", EntityTypes.STONE, "pickaxe", Drop("stone", 1, 3), Drop("experience", 5, 6)).gameObject);
+		prefabs.Add(Garbage("Snag", EntityTypes.TREE, "axe", Drop("wood", 2, 4), Drop("experience", 5, 6)).gameObject);
 
-		prefabs.Add(Entity<EntityThrone>("Throne", root, State("throne", PlaintState.NONE, "throne")).gameObject);
+		EntityThrone throne = Entity<EntityThrone>("Throne", root, State("throne", PlaintState.READY, "throne"));
+		throne.states[0].requiredItems = new ItemPrice[] { new ItemPrice("coin", 50) };
+		throne.states[0].dropItems = new EntityDropItem[] { Drop("ruby", 1, 2) };
+		prefabs.Add(throne.gameObject);
+
+		EntityTree tree = Entity<EntityTree>("AppleTree", root, State("tree", PlaintState.NONE, "tree"), State("dead", PlaintState.READY, "tree_dead"), State("cut", PlaintState.HARVEST, "tree_cut"));
+		tree.itemName = "Apple";
+		tree.states[0].countCanDrop = 6;
+		tree.states[1].nextState = "cut";
+		tree.states[1].dropItems = new EntityDropItem[] { Drop("wood", 2, 4) };
+		tree.states[2].requiredItems = new ItemPrice[] { new ItemPrice("axe", 1) };
+		tree.states[2].situations[0].PlayTime = 0.5f;
+		tree.leafs = Add<Transform>("leafs", tree.transform).gameObject;
+		for (int i = 0; i < 3; i++)
+			Add<positioner>("place" + i, tree.transform).transform.localPosition = new Vector3(i * 0.3f - 0.3f, 1, 0);
+		prefabs.Add(tree.gameObject);
+
+		EntityFruit apple = Entity<EntityFruit>("Apple", root, State("fruit", PlaintState.SOW, "apple_small", "apple_mid", "apple_ripe"), State("picked", PlaintState.HARVEST, "apple_picked"));
+		apple.states[0].timer = 60;
+		apple.states[0].nextState = "picked";
+		apple.states[0].dropItems = new EntityDropItem[] { Drop("apple", 1, 3), Drop("experience", 2, 3) };
+		apple.states[0].situations[0].animation = AnimationType.PERCENT;
+		apple.states[0].situations[0].views[1].percent = 50;
+		apple.states[0].situations[0].views[2].percent = 100;
+		apple.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
+		apple.myBuilding = "AppleTree";
+		prefabs.Add(apple.gameObject);
+
 		foreach (GameObject prefab in prefabs)
 			EngineHost.MakePrefab(prefab);
 		return prefabs.ToArray();
 	}
 
+	static EntityGarbage Garbage(string name, EntityTypes type, string tool, params EntityDropItem[] drops)
+	{
+		EntityGarbage garbage = Entity<EntityGarbage>(name, null, State(name.ToLower(), PlaintState.READY, name.ToLower()), State(name.ToLower() + "_cleared", PlaintState.HARVEST, name.ToLower() + "_cleared"));
+		garbage.WhoAmI = type;
+		garbage.states[0].nextState = garbage.states[1].name;
+		garbage.states[0].dropItems = drops;
+		garbage.states[1].requiredItems = new ItemPrice[] { new ItemPrice(tool, 1) };
+		return garbage;
+	}
+
 	/// <summary>
-	/// An entity as its prefab holds it: a clickable box, and a child view playing its clips.
+	/// An entity as its prefab holds it: a clickable box, and a child view whose sprite sheet has a clip (half a
+	/// second long) for every view of its states.
 	/// </summary>
 	static T Entity<T>(string name, Transform parent, params EntityStateType[] states) where T : EntityBase
 	{
 		T entity = Add<T>(name, parent);
 		entity.states = states;
 		entity.defaultState = states[0].name;
-		GameObject view = new GameObject("view");
-		view.transform.parent = entity.transform;
-		view.AddComponent<LibUniSWF.SpriteSheet>();
+		GameObject view = Add<Transform>("view", entity.transform).gameObject;
+		LibUniSWF.SpriteSheet sheet = view.AddComponent<LibUniSWF.SpriteSheet>();
+		List<string> clips = new List<string>();
+		foreach (EntityStateType state in states)
+			foreach (SituationView situation in state.situations)
+				foreach (PercentView clip in situation.views)
+					clips.Add(clip.name);
+		sheet.animations = clips.ToArray();
+		sheet.lengths = clips.ConvertAll(clip => 0.5f).ToArray();
 		view.AddComponent<SpriteSheetMovieClipBehaviour>();
 		entity.texturedObject = view;
 		Box(entity.gameObject, Vector3.zero, Vector3.one, ClickableLayer);
@@ -257,6 +310,15 @@ public class FarmScene : IDisposable
 		AudioClip clip = new AudioClip();
 		clip.name = name;
 		return clip;
+	}
+
+	static HintItem Hint(string name, Transform parent)
+	{
+		HintItem hint = Add<HintItem>(name, parent);
+		hint.sprite = Add<UISprite>("Icon", hint.transform);
+		hint.count = Label("Count", hint.transform);
+		hint.reqCount = Label("Required", hint.transform);
+		return hint;
 	}
 
 	static UILabel Label(string name, Transform parent)

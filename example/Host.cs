@@ -37,6 +37,13 @@ public class Host
 				EngineHost.Step(1f / 30f);
 				EngineHost.KeyUp(key);
 				break;
+			case "tap":
+				Vector3 point = words.Length > 2 ? new Vector3(Number(words[1]), Number(words[2]), 0) : Camera.main.WorldToScreenPoint(Find(words[1]).transform.position);
+				EngineHost.MouseDown(point);
+				EngineHost.Step(1f / 30f);
+				EngineHost.MouseUp(point);
+				EngineHost.Step(1f / 30f);
+				break;
 			case "click":
 				Find(words[1]).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				EngineHost.Step(1f / 30f);
@@ -102,8 +109,8 @@ public class Host
 		List<EntityBase> entities = UnityEngine.Object.FindObjectsOfType<EntityBase>().OrderBy(e => e.ID).ToList();
 		foreach (EntityBase e in entities)
 		{
-			text.AppendLine(string.Format(CultureInfo.InvariantCulture, "entity {0} ID {1} state {2} timer {3} at ({4:0.##}, {5:0.##})", e.name, e.ID,
-				e.currentState != null ? e.currentState.name : "-", e.currentTimer > 0 ? (e.currentTimer - Clocks.time) + "s" : "-", e.transform.position.x, e.transform.position.z));
+			text.AppendLine(string.Format(CultureInfo.InvariantCulture, "entity {0} ID {1} state {2} ({6}) timer {3} at ({4:0.##}, {5:0.##})", e.name, e.ID,
+				e.currentState != null ? e.currentState.name : "-", e.currentTimer > 0 ? (e.currentTimer - Clocks.time) + "s" : "-", e.transform.position.x, e.transform.position.z, e.currentState != null ? e.ActionState().ToString() : "-"));
 		}
 		text.AppendLine("target: " + (Control.currentTarget != null ? Control.currentTarget.name : "none"));
 		foreach (MonoBehaviour window in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
