@@ -34,6 +34,11 @@ public abstract class FarmTest : IDisposable
 		return null;
 	}
 
+	protected static T[] All<T>() where T : EntityBase
+	{
+		return PlayerEntities.instance.GetComponentsInChildren<T>(true);
+	}
+
 	public void Dispose()
 	{
 		if (scene != null)
