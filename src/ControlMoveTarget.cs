@@ -1,8 +1,10 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Move mode for the current target: Enable(true) for an entity just added, Enable(false) for one already
-/// placed. Confirming places it; cancelling removes a new entity or puts a placed one back where it was.
+/// Move mode for the current target: Enable(true) for an entity just added, Enable(false) for one already placed.
+/// While it lasts the target follows the ground under the pointer; confirming places it, cancelling removes a new
+/// entity or puts a placed one back where it was.
 /// </summary>
 public static class ControlMoveTarget
 {
@@ -19,8 +21,22 @@ public static class ControlMoveTarget
 		if (enable)
 		{
 			startPosition = target.transform.position;
+			Control.instance.StartCoroutine(Follow());
 		}
 		return enable;
+	}
+
+	static IEnumerator Follow()
+	{
+		while (enable && target != null)
+		{
+			RaycastHit hit;
+			if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100f, Control.instance.moveMask))
+			{
+				target.transform.position = new Vector3(hit.point.x, target.transform.position.y, hit.point.z);
+			}
+			yield return null;
+		}
 	}
 
 	public static void OnConfirmButton()

@@ -17,6 +17,7 @@ public class Friends : MonoBehaviour
 	public static Friends instance;
 	public static string SerializedData = string.Empty;
 	public Dictionary<string, Friend> friends = new Dictionary<string, Friend>();
+	public GameWindow questWindow;
 
 	void Awake()
 	{
@@ -25,11 +26,12 @@ public class Friends : MonoBehaviour
 
 	public static bool questWindowVisible()
 	{
-		return false;
+		return instance != null && instance.questWindow.visible;
 	}
 
 	public void hideQuestWindow()
 	{
+		questWindow.visible = false;
 	}
 
 	public void unSerialize()

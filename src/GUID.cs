@@ -30,7 +30,7 @@ public class GUID : MonoBehaviour
 	public GameWindow loadNetProfileWindow, notEnoughWindow;
 	public HintItem[] notEnoughItems;
 	public ButtonClick loadNetProfileYes, loadNetProfileNo;
-	public UILabel coinLabel, rubyLabel;
+	public UILabel coinLabel, rubyLabel, terrainLabel, repairLabel;
 	public bool blackScreen;
 
 	void Awake()
@@ -90,16 +90,18 @@ public class GUID : MonoBehaviour
 
 	public void showRepairWindow(EntityBase entity, string mode)
 	{
+		repairLabel.text = Language.GetValue(mode.ToUpper(), entity.name);
 		Toggle(repairWindow, true);
 	}
 
 	public void showTerrainWindow(closedTerrain terrain)
 	{
-		Toggle(buyTerrWND, true);
+		showTerrainWindow(Array.IndexOf(Terrains.instance.GetComponentsInChildren<closedTerrain>(true), terrain));
 	}
 
 	public void showTerrainWindow(int territoryId)
 	{
+		terrainLabel.text = Language.GetValue("TERRITORY", territoryId.ToString());
 		Toggle(buyTerrWND, true);
 	}
 

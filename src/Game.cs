@@ -21,10 +21,13 @@ public class Game : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs when a farm has finished loading: starts every entity the load put in the scene.
+	/// Runs when a farm has finished loading: starts every entity the load put in the scene. The help icons of
+	/// entities are for visitors, so the own farm hides them.
 	/// </summary>
 	public static void DoGameLoaded()
 	{
+		if (Profile.MyFarm)
+			Entities.disableAllClickers();
 		foreach (EntityBase entity in Entities.allEnteties)
 		{
 			if (entity)

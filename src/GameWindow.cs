@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A window shown and hidden through <see cref="visible"/>, as MessageWindow is: input is off while it is open,
-/// its ShowHideTweener (when attached) animates it, and OnHide (sent by the tweener, or called directly) deactivates
-/// it and turns input back on.
+/// A window shown and hidden through <see cref="visible"/>, as MessageWindow is: its ShowHideTweener (when
+/// attached) animates it, and OnHide (sent by the tweener, or called directly) deactivates it and turns input back
+/// on. Input stays on while it is open, so a tap outside closes it (Control.anyWindowOpened).
 /// </summary>
 public class GameWindow : MonoBehaviour
 {
@@ -18,8 +18,6 @@ public class GameWindow : MonoBehaviour
 			ShowHideTweener tw = GetComponent<ShowHideTweener>();
 			if (value)
 			{
-				if (Control.instance != null)
-					Control.Disable();
 				gameObject.SetActive(true);
 				if (tw)
 					tw.Show();

@@ -1,8 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// An item of the seed menu picked up by the player: applying it sows sowName into entities of type whoItem in
-/// state useInState (or into myItem only), or harvests those whose icon matches.
+/// An item of the seed menu. Pressed, it becomes Control's active item: the menu's other items hide and it follows
+/// the pointer until the menu closes, sowing sowName into entities of type whoItem in state useInState, or
+/// harvesting those whose icon matches. An item tied to one object (myItem, a factory or wild dock) is used when
+/// it is let go: leaving the menu starts its job.
 /// </summary>
 public class GardenBedItem : MonoBehaviour
 {
@@ -12,8 +14,26 @@ public class GardenBedItem : MonoBehaviour
 	public PlaintState useInState;
 	public EntityTypes whoItem;
 
+	void OnPress(bool pressed)
+	{
+		if (!pressed)
+		{
+			if (myItem != null && Control.instance.activeItem == this)
+			{
+				Control.instance.leaveMenu();
+				Hide();
+			}
+			return;
+		}
+		Control.GUIClick = true;
+		GUID.SeedMenu.visibleChilds(false);
+		gameObject.SetActive(true);
+		Control.instance.activeItem = this;
+	}
+
 	public void UpdatePosition()
 	{
+		transform.position = Input.mousePosition;
 	}
 
 	public void Hide()

@@ -11,7 +11,14 @@ public class Sections : MonoBehaviour
 		instance = this;
 	}
 
+	/// <summary>
+	/// Opens the sections the player's level has reached.
+	/// </summary>
 	public void loadData()
 	{
+		foreach (Section section in GetComponentsInChildren<Section>(true))
+		{
+			section.CheckCollider();
+		}
 	}
 }

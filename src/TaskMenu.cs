@@ -1,8 +1,16 @@
 using UnityEngine;
 
+/// <summary>
+/// The menu of a factory: shows the job it is on.
+/// </summary>
 public class TaskMenu : MonoBehaviour
 {
-	public void init(EntityBase entity, bool pFlag)
+	public UILabel label;
+	public EntityBase entity;
+
+	public void init(EntityBase pEntity, bool pFlag)
 	{
+		entity = pEntity;
+		label.text = entity.name + ": " + (entity.currentState != null ? entity.currentState.name : string.Empty);
 	}
 }

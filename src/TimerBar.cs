@@ -7,6 +7,7 @@ using UnityEngine;
 public class TimerBar : MonoBehaviour
 {
 	public static TimerBar instance;
+	public UILabel timeLabel, priceLabel;
 	EntityBase entity;
 
 	void OnEnable()
@@ -20,12 +21,25 @@ public class TimerBar : MonoBehaviour
 			instance = null;
 	}
 
+	/// <summary>
+	/// Shows the entity's time left and the rubies that finish it now.
+	/// </summary>
 	public void init(EntityBase pEntity)
 	{
 		entity = pEntity;
+		Update();
 		ShowHideTweener tw = GetComponent<ShowHideTweener>();
 		if (tw)
 			tw.Show();
+	}
+
+	void Update()
+	{
+		if (entity != null)
+		{
+			timeLabel.text = Clocks.ConvertTime(entity.currentTimer - Clocks.time);
+			priceLabel.text = entity.boostPrice().ToString();
+		}
 	}
 
 	public void close()
