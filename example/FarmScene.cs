@@ -46,6 +46,10 @@ public class FarmScene : IDisposable
 		Profile.Loaded = false;
 		NetworkProfile.Loading = false;
 		Game.ErrorWhileLoading = false;
+		Control.GUIClick = false;
+		Control.currentTarget = null;
+		Control.currentTargetEntity = null;
+		ControlMoveTarget.enable = false;
 		server = new GameServer(folder);
 		Profile.Server = server.Start();
 		Profile.ServerURL = "/profile";
@@ -83,7 +87,10 @@ public class FarmScene : IDisposable
 		Terrains terrains = Add<Terrains>("Terrains", world);
 		for (int i = 0; i < 2; i++)
 			Box(Add<closedTerrain>("Territory" + i, terrains.transform).gameObject, new Vector3(10 + 20 * i, 0, 10), new Vector3(20, 0.1f, 20), GroundLayer);
-		Add<Sections>("Sections", world);
+		Box(Add<Section>("NorthSection", Add<Sections>("Sections", world).transform).gameObject, new Vector3(10, 0, 26), new Vector3(20, 0.2f, 6), ClickableLayer);
+		GameObject.Find("NorthSection").GetComponent<Section>().level = 5;
+		Box(Add<DeskBuilding>("Board", world).gameObject, new Vector3(18, 0, 14), Vector3.one, ClickableLayer);
+		HiddenObjectProcessor.places = new Vector3[] { new Vector3(2, 0, 2), new Vector3(12, 0, 16), new Vector3(18, 0, 2), new Vector3(3, 0, 11) };
 		EntityStorage storage = Entity<EntityStorage>("Storage", world, State("storage", PlaintState.NONE, "storage"));
 		storage.needMaterials = new ItemPrice[] { new ItemPrice("wood", 0), new ItemPrice("stone", 0), new ItemPrice("metal", 0) };
 		storage.transform.position = new Vector3(4, 0, 4);
@@ -96,11 +103,21 @@ public class FarmScene : IDisposable
 		control.catchMask = 1 << CatchLayer;
 		control.moveMask = 1 << GroundLayer;
 		control.affectMask = 1 << ClickableLayer;
-		control.plantMenu = Add<SeedMenuContainer>("SeedMenu", hud).gameObject;
+		SeedMenuContainer seedMenu = Add<SeedMenuContainer>("SeedMenu", hud);
+		seedMenu.transform.localPosition = new Vector3(480, 20, 0);
+		control.plantMenu = seedMenu.gameObject;
+		seedMenu.itemPrefab = Add<GardenBedItem>("SeedItem", null);
+		seedMenu.itemPrefab.icon = Add<UISprite>("Icon", seedMenu.itemPrefab.transform);
+		EngineHost.MakePrefab(seedMenu.itemPrefab.gameObject);
 		control.taskMenu = Add<TaskMenu>("TaskMenu", hud);
+		control.taskMenu.label = Label("Task", control.taskMenu.transform);
+		control.taskMenu.transform.localPosition = new Vector3(480, 740, 0);
 		control.animalHelp = Add<AnimalHelp>("AnimalHelp", hud);
 		control.animalHint = Add<AnimalHint>("AnimalHint", hud);
 		control.timerBar = Add<TimerBar>("TimerBar", hud);
+		control.timerBar.gameObject.AddComponent<TimeBarTween>();
+		control.timerBar.timeLabel = Label("TimeLeft", control.timerBar.transform);
+		control.timerBar.priceLabel = Label("Price", control.timerBar.transform);
 
 		GUID guid = Add<GUID>("GUID", gui);
 		guid.coinLabel = Label("Coins", hud);
@@ -111,6 +128,14 @@ public class FarmScene : IDisposable
 		guid.messageWindow = MessageWindow();
 		guid.bonusWindow = Add<DailyBonusWindow>("DailyBonusWindow", gui);
 		guid.friendsMenu = Add<GameWindow>("FriendsMenu", gui);
+		guid.buyTerrWND = Add<GameWindow>("TerrainWindow", gui);
+		guid.terrainLabel = Label("Territory", guid.buyTerrWND.transform);
+		guid.repairWindow = Add<GameWindow>("RepairWindow", gui);
+		guid.repairLabel = Label("Repair", guid.repairWindow.transform);
+		guid.presents = Add<GameWindow>("PresentsWindow", gui);
+		GameWindow chestWindow = Add<GameWindow>("ChestWindow", gui);
+		GameWindow friendQuests = Add<GameWindow>("FriendQuestWindow", gui);
+		GameWindow[] singletons = { Add<Store>("StoreWindow", gui), Add<Board>("BoardWindow", gui), Add<Shop>("ShopWindow", gui), Add<QuestWindow>("QuestWindow", gui) };
 		guid.loadNetProfileWindow = Add<GameWindow>("LoadNetProfileWindow", gui);
 		guid.loadNetProfileYes = Add<ButtonClick>("LoadNetProfileYes", guid.loadNetProfileWindow.transform);
 		guid.loadNetProfileNo = Add<ButtonClick>("LoadNetProfileNo", guid.loadNetProfileWindow.transform);
@@ -143,24 +168,31 @@ public class FarmScene : IDisposable
 		game.AddComponent<NetworkProfile>();
 		game.AddComponent<Profile>().defaultEntities = Resources.Load<TextAsset>("entities");
 		game.AddComponent<WrapperBase>().playerId = playerId;
-		game.AddComponent<Friends>();
+		game.AddComponent<Friends>().questWindow = friendQuests;
 		game.AddComponent<Entities>().prefabs = Prefabs();
 		game.AddComponent<StoryList>();
 		game.AddComponent<Gifts>();
 		FlowersProcessor flowers = game.AddComponent<FlowersProcessor>();
 		flowers.flowerSettings = new flowerSetting[0];
-		game.AddComponent<Chestprocessor>();
+		Chestprocessor chests = game.AddComponent<Chestprocessor>();
+		chests.window = chestWindow;
+		chests.reward = new ItemPrice("coin", 20);
+		chests.chestPrefab = Add<chestObject>("ChestPrefab", null);
+		Box(chests.chestPrefab.gameObject, Vector3.zero, Vector3.one, ClickableLayer);
+		EngineHost.MakePrefab(chests.chestPrefab.gameObject);
 		Mage mage = game.AddComponent<Mage>();
 		mage.mainCamera = camera.GetComponent<Camera>();
 		mage.GUICamera = guiCamera;
 		mage.loader = loader;
 		game.AddComponent<Game>();
 
-		foreach (Component window in new Component[] { guid.notEnoughWindow, guid.BgFill, guid.hintWindow, guid.messageWindow, guid.bonusWindow, guid.friendsMenu, guid.loadNetProfileWindow, control.plantMenu.transform, control.taskMenu, control.animalHelp, control.animalHint, control.timerBar })
+		foreach (Component window in new Component[] { guid.buyTerrWND, guid.repairWindow, guid.presents, chestWindow, friendQuests, guid.notEnoughWindow, guid.BgFill, guid.hintWindow, guid.messageWindow, guid.bonusWindow, guid.friendsMenu, guid.loadNetProfileWindow, control.plantMenu.transform, control.taskMenu, control.animalHelp, control.animalHint, control.timerBar })
 			window.gameObject.SetActive(false);
 		EngineHost.EndScene();
 		// Windows found through their instance wake up once, then start hidden.
 		storeInc.gameObject.SetActive(false);
+		foreach (GameWindow window in singletons)
+			window.gameObject.SetActive(false);
 	}
 
 	MessageWindow MessageWindow()
@@ -213,9 +245,11 @@ public class FarmScene : IDisposable
 		tree.states[0].countCanDrop = 6;
 		tree.states[1].nextState = "cut";
 		tree.states[1].dropItems = new EntityDropItem[] { Drop("wood", 2, 4) };
+		tree.states[1].icon = "axe";
 		tree.states[2].requiredItems = new ItemPrice[] { new ItemPrice("axe", 1) };
 		tree.states[2].situations[0].PlayTime = 0.5f;
 		tree.leafs = Add<Transform>("leafs", tree.transform).gameObject;
+		tree.clickMe = Add<clickIco>("help", tree.transform);
 		for (int i = 0; i < 3; i++)
 			Add<positioner>("place" + i, tree.transform).transform.localPosition = new Vector3(i * 0.3f - 0.3f, 1, 0);
 		prefabs.Add(tree.gameObject);
@@ -227,9 +261,26 @@ public class FarmScene : IDisposable
 		apple.states[0].situations[0].animation = AnimationType.PERCENT;
 		apple.states[0].situations[0].views[1].percent = 50;
 		apple.states[0].situations[0].views[2].percent = 100;
+		apple.states[0].icon = "basket";
 		apple.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
 		apple.myBuilding = "AppleTree";
 		prefabs.Add(apple.gameObject);
+
+		EntityTree bed = Entity<EntityTree>("Bed", root, State("bed", PlaintState.EMPTY, "bed"), State("corn", PlaintState.NONE, "bed_corn"), State("wheat", PlaintState.NONE, "bed_wheat"));
+		bed.aliveType = EntityTypes.GARDENBED;
+		bed.states[1].requiredItems = new ItemPrice[] { new ItemPrice("corn", 1) };
+		bed.states[2].requiredItems = new ItemPrice[] { new ItemPrice("wheat", 1) };
+		prefabs.Add(bed.gameObject);
+
+		EntityTree mill = Entity<EntityTree>("Mill", root, State("mill", PlaintState.EMPTY, "mill"), State("popcorn", PlaintState.NONE, "mill_popcorn"));
+		mill.aliveType = EntityTypes.FACTORY;
+		mill.states[1].requiredItems = new ItemPrice[] { new ItemPrice("corn", 2) };
+		mill.movable = false;
+		prefabs.Add(mill.gameObject);
+
+		EntityDecor mine = Entity<EntityDecor>("Mine", root, State("mine_broken", PlaintState.BROKEN, "mine_broken"));
+		mine.WhoAmI = EntityTypes.MINE;
+		prefabs.Add(mine.gameObject);
 
 		foreach (GameObject prefab in prefabs)
 			EngineHost.MakePrefab(prefab);
@@ -242,6 +293,7 @@ public class FarmScene : IDisposable
 		garbage.WhoAmI = type;
 		garbage.states[0].nextState = garbage.states[1].name;
 		garbage.states[0].dropItems = drops;
+		garbage.states[0].icon = tool;
 		garbage.states[1].requiredItems = new ItemPrice[] { new ItemPrice(tool, 1) };
 		return garbage;
 	}

@@ -38,10 +38,25 @@ public class Host
 				EngineHost.KeyUp(key);
 				break;
 			case "tap":
-				Vector3 point = words.Length > 2 ? new Vector3(Number(words[1]), Number(words[2]), 0) : Camera.main.WorldToScreenPoint(Find(words[1]).transform.position);
-				EngineHost.MouseDown(point);
+				Press(Point(words, 1), 1f / 30f);
+				break;
+			case "hold":
+				Press(Point(words, 1), Number(words[words.Length - 1]));
+				break;
+			case "hover":
+				EngineHost.MouseMove(Point(words, 1));
 				EngineHost.Step(1f / 30f);
-				EngineHost.MouseUp(point);
+				break;
+			case "drag":
+				Vector3 from = new Vector3(Number(words[1]), Number(words[2]), 0), to = new Vector3(Number(words[3]), Number(words[4]), 0);
+				EngineHost.MouseDown(from);
+				EngineHost.Run(words.Length > 5 ? Number(words[5]) : 1f / 30f);
+				for (int i = 1; i <= 10; i++)
+				{
+					EngineHost.MouseMove(from + (to - from) * (i / 10f));
+					EngineHost.Step(1f / 30f);
+				}
+				EngineHost.MouseUp(to);
 				EngineHost.Step(1f / 30f);
 				break;
 			case "click":
@@ -49,8 +64,14 @@ public class Host
 				EngineHost.Step(1f / 30f);
 				break;
 			case "press":
-				Find(words[1]).SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-				Find(words[1]).SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				// The pointer goes down and up on the widget (its position is in screen pixels), as NGUI's press does.
+				GameObject widget = Find(words[1]);
+				Vector3 at = widget.transform.position;
+				widget.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				EngineHost.MouseDown(at);
+				EngineHost.Step(1f / 30f);
+				widget.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				EngineHost.MouseUp(at);
 				EngineHost.Step(1f / 30f);
 				break;
 			case "pause":
@@ -83,6 +104,28 @@ public class Host
 		return !EngineHost.QuitRequested;
 	}
 
+	/// <summary>
+	/// Presses at the point, keeps the button down for the given time and releases.
+	/// </summary>
+	static void Press(Vector3 point, float seconds)
+	{
+		EngineHost.MouseDown(point);
+		EngineHost.Run(seconds);
+		EngineHost.MouseUp(point);
+		EngineHost.Step(1f / 30f);
+	}
+
+	/// <summary>
+	/// The screen point of "X Y" or of the object named NAME, from words[at] on.
+	/// </summary>
+	static Vector3 Point(string[] words, int at)
+	{
+		float x;
+		if (float.TryParse(words[at], NumberStyles.Float, CultureInfo.InvariantCulture, out x))
+			return new Vector3(x, Number(words[at + 1]), 0);
+		return Camera.main.WorldToScreenPoint(Find(words[at]).transform.position);
+	}
+
 	static float Number(string text)
 	{
 		return float.Parse(text, CultureInfo.InvariantCulture);
@@ -109,15 +152,18 @@ public class Host
 		List<EntityBase> entities = UnityEngine.Object.FindObjectsOfType<EntityBase>().OrderBy(e => e.ID).ToList();
 		foreach (EntityBase e in entities)
 		{
-			text.AppendLine(string.Format(CultureInfo.InvariantCulture, "entity {0} ID {1} state {2} ({6}) timer {3} at ({4:0.##}, {5:0.##})", e.name, e.ID,
-				e.currentState != null ? e.currentState.name : "-", e.currentTimer > 0 ? (e.currentTimer - Clocks.time) + "s" : "-", e.transform.position.x, e.transform.position.z, e.currentState != null ? e.ActionState().ToString() : "-"));
+			Vector3 screen = Camera.main.WorldToScreenPoint(e.transform.position);
+			text.AppendLine(string.Format(CultureInfo.InvariantCulture, "entity {0} ID {1} state {2} ({6}) timer {3} at ({4:0.##}, {5:0.##}) screen ({7:0}, {8:0})", e.name, e.ID,
+				e.currentState != null ? e.currentState.name : "-", e.currentTimer > 0 ? (e.currentTimer - Clocks.time) + "s" : "-", e.transform.position.x, e.transform.position.z, e.currentState != null ? e.ActionState().ToString() : "-", screen.x, screen.y));
 		}
-		text.AppendLine("target: " + (Control.currentTarget != null ? Control.currentTarget.name : "none"));
+		text.AppendLine("target: " + (Control.currentTarget != null ? Control.currentTarget.name : "none") + (Control.instance.activeItem ? ", holding " + Control.instance.activeItem.name : string.Empty));
+		text.AppendLine(string.Format(CultureInfo.InvariantCulture, "camera at ({0:0.##}, {1:0.##})", Camera.main.transform.position.x, Camera.main.transform.position.z));
 		foreach (MonoBehaviour window in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 		{
-			if (window is GameWindow || window is MessageWindow || window is LUWindow)
+			if (window is GameWindow || window is MessageWindow || window is LUWindow || window is SeedMenuContainer || window is TaskMenu || window is TimerBar)
 			{
-				IEnumerable<string> labels = window.GetComponentsInChildren<UILabel>().Select(l => l.name + "=\"" + l.text + "\"");
+				IEnumerable<string> labels = window.GetComponentsInChildren<UILabel>().Select(l => l.name + "=\"" + l.text + "\"")
+					.Concat(window.GetComponentsInChildren<GardenBedItem>().Select(item => "item " + item.name));
 				text.AppendLine("window " + window.name + ": " + string.Join(" ", labels));
 			}
 		}
