@@ -10,7 +10,7 @@ public class EntityTests : FarmTest
 	{
 		Start();
 		Run(0.5f);
-		EntityTree tree = All<EntityTree>()[0];
+		EntityTree tree = All<EntityTree>().Single(t => t.name == "AppleTree");
 		EntityFruit[] fruit = All<EntityFruit>();
 		Assert.Equal(3, fruit.Length);
 		Assert.All(tree.GetComponentsInChildren<positioner>(), p => Assert.True(p.busy));
@@ -50,7 +50,7 @@ public class EntityTests : FarmTest
 		Assert.Equal(2, PlayerItems.itemCount("apple"));
 		Assert.Equal(0, PlayerItems.itemCount("egg"));
 		Assert.True(fruit == null);
-		Assert.Equal(1, All<EntityTree>()[0].currentState.droppedCount);
+		Assert.Equal(1, All<EntityTree>().Single(t => t.name == "AppleTree").currentState.droppedCount);
 		Assert.Equal(3, All<EntityFruit>().Length);
 		Assert.NotNull(GameObject.Find("apple 2"));
 	}
@@ -59,7 +59,7 @@ public class EntityTests : FarmTest
 	public void TreeDiesWhenItsBudgetIsUsedUp()
 	{
 		Start();
-		EntityTree tree = All<EntityTree>()[0];
+		EntityTree tree = All<EntityTree>().Single(t => t.name == "AppleTree");
 		tree.currentState.countCanDrop = 3;
 		Run(62);
 		foreach (EntityFruit fruit in All<EntityFruit>())
@@ -168,9 +168,9 @@ public class EntityTests : FarmTest
 		new Host(System.IO.TextWriter.Null).Execute("home");
 		Run(2);
 		int[] ids = All<EntityBase>().Select(e => e.ID).Where(id => id != 0 && id < 1003).ToArray();
-		Assert.Equal(new[] { 2, 4, 5, 1001 }, ids.OrderBy(id => id));
+		Assert.Equal(new[] { 2, 4, 5, 6, 7, 8, 1001 }, ids.OrderBy(id => id));
 		Assert.Equal(3, All<EntityFruit>().Length);
-		Assert.Equal(1, All<EntityTree>()[0].currentState.droppedCount);
+		Assert.Equal(1, All<EntityTree>().Single(t => t.name == "AppleTree").currentState.droppedCount);
 	}
 
 	[Fact]
@@ -181,7 +181,7 @@ public class EntityTests : FarmTest
 			"{\"asset\":\"Apple\",\"ID\":\"a\",\"parent_id\":\"t1\",\"s\":\"fruit\",\"t\":\"-5\"},{\"asset\":\"Throne\",\"ID\":\"x\",\"territoryNumber\":0,\"positionX\":3,\"positionZ\":3}]");
 		Start();
 		Assert.Equal(new[] { 3, 5 }, Entities.deletedIDS.OrderBy(id => id));
-		EntityTree tree = All<EntityTree>().Single();
+		EntityTree tree = All<EntityTree>().Single(t => t.name == "AppleTree");
 		Assert.Equal(4, tree.ID);
 		Assert.Equal(new Vector3(7, 0, 15), tree.transform.position);
 		EntityFruit apple = All<EntityFruit>().First(f => f.ID >= 1002);
