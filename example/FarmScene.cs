@@ -7,12 +7,28 @@ using UnityEngine;
 /// What the Unity scene file would hold: every object the game reaches, with its inspector values, the entity
 /// prefabs, and the profile server stand-in the game loads from (started over a folder of profiles).
 /// </summary>
-public class FarmScene : IDisposable
+public partial class FarmScene : IDisposable
 {
 	public const int GroundLayer = 8, ClickableLayer = 9, ChildClickableLayer = 10, CatchLayer = 11;
 
 	public GameServer server;
-	public Transform gui, hud;
+	public Transform gui, hud, world, prefabRoot;
+	public GUID guid;
+	public Control control;
+	public GameObject game;
+	/// <summary>
+	/// Entity prefabs (made templates and handed to Entities at the end of the build), objects that start hidden,
+	/// and objects hidden once they have woken (windows found through their instance).
+	/// </summary>
+	List<GameObject> prefabs = new List<GameObject>(), hidden = new List<GameObject>(), woken = new List<GameObject>();
+
+	// The parts of the scene that each group of jobs adds, in files of their own.
+	partial void BuildVisitors();
+	partial void BuildTownShop();
+	partial void BuildAnimals();
+	partial void BuildProgress();
+	partial void BuildHiddenObjects();
+	partial void BuildParts();
 
 	/// <summary>
 	/// Builds the scene over the profiles in folder for the player playerId and runs it until the farm has loaded.
@@ -82,7 +98,7 @@ public class FarmScene : IDisposable
 		player.AddComponent<PlayerItems>();
 		player.AddComponent<PlayerEntities>();
 
-		Transform world = Add<Scene>("Scene", null).transform;
+		world = Add<Scene>("Scene", null).transform;
 		Box(Add<Transform>("Ground", world).gameObject, new Vector3(10, -0.1f, 10), new Vector3(60, 0.1f, 60), GroundLayer);
 		Terrains terrains = Add<Terrains>("Terrains", world);
 		for (int i = 0; i < 2; i++)
@@ -96,7 +112,7 @@ public class FarmScene : IDisposable
 		storage.transform.position = new Vector3(4, 0, 4);
 		Entity<EntityMailBox>("MailBox", world, State("mailbox", PlaintState.NONE, "mailbox"), State("gift", PlaintState.NONE, "mailbox_gift")).transform.position = new Vector3(2, 0, 8);
 
-		Control control = Add<Control>("Control", null);
+		control = Add<Control>("Control", null);
 		control.groundMask = 1 << GroundLayer;
 		control.clickableMask = 1 << ClickableLayer;
 		control.childClickableMask = 1 << ChildClickableLayer;
@@ -119,7 +135,7 @@ public class FarmScene : IDisposable
 		control.timerBar.timeLabel = Label("TimeLeft", control.timerBar.transform);
 		control.timerBar.priceLabel = Label("Price", control.timerBar.transform);
 
-		GUID guid = Add<GUID>("GUID", gui);
+		guid = Add<GUID>("GUID", gui);
 		guid.coinLabel = Label("Coins", hud);
 		guid.rubyLabel = Label("Rubies", hud);
 		guid.seedMenu = control.plantMenu.GetComponent<SeedMenuContainer>();
@@ -135,7 +151,9 @@ public class FarmScene : IDisposable
 		guid.presents = Add<GameWindow>("PresentsWindow", gui);
 		GameWindow chestWindow = Add<GameWindow>("ChestWindow", gui);
 		GameWindow friendQuests = Add<GameWindow>("FriendQuestWindow", gui);
-		GameWindow[] singletons = { Add<Store>("StoreWindow", gui), Add<Board>("BoardWindow", gui), Add<Shop>("ShopWindow", gui), Add<QuestWindow>("QuestWindow", gui) };
+		guid.Bank = Add<BankWindow>("BankWindow", gui);
+		guid.Bank.title = Label("BankTitle", guid.Bank.transform);
+		woken.AddRange(new GameObject[] { Add<Store>("StoreWindow", gui).gameObject, Add<Board>("BoardWindow", gui).gameObject, Add<Shop>("ShopWindow", gui).gameObject, Add<QuestWindow>("QuestWindow", gui).gameObject });
 		guid.loadNetProfileWindow = Add<GameWindow>("LoadNetProfileWindow", gui);
 		guid.loadNetProfileYes = Add<ButtonClick>("LoadNetProfileYes", guid.loadNetProfileWindow.transform);
 		guid.loadNetProfileNo = Add<ButtonClick>("LoadNetProfileNo", guid.loadNetProfileWindow.transform);
@@ -164,12 +182,14 @@ public class FarmScene : IDisposable
 		loader.texture = Add<UITexture>("Splash", loader.transform);
 		loader.disabling = new UIAnchor[] { hud.GetComponent<UIAnchor>() };
 
-		GameObject game = new GameObject("Game");
+		game = new GameObject("Game");
 		game.AddComponent<NetworkProfile>();
 		game.AddComponent<Profile>().defaultEntities = Resources.Load<TextAsset>("entities");
 		game.AddComponent<WrapperBase>().playerId = playerId;
 		game.AddComponent<Friends>().questWindow = friendQuests;
-		game.AddComponent<Entities>().prefabs = Prefabs();
+		Entities entities = game.AddComponent<Entities>();
+		prefabRoot = new GameObject("Prefabs").transform;
+		Prefabs();
 		game.AddComponent<StoryList>();
 		game.AddComponent<Gifts>();
 		FlowersProcessor flowers = game.AddComponent<FlowersProcessor>();
@@ -186,13 +206,25 @@ public class FarmScene : IDisposable
 		mage.loader = loader;
 		game.AddComponent<Game>();
 
-		foreach (Component window in new Component[] { guid.buyTerrWND, guid.repairWindow, guid.presents, chestWindow, friendQuests, guid.notEnoughWindow, guid.BgFill, guid.hintWindow, guid.messageWindow, guid.bonusWindow, guid.friendsMenu, guid.loadNetProfileWindow, control.plantMenu.transform, control.taskMenu, control.animalHelp, control.animalHint, control.timerBar })
+		BuildVisitors();
+		BuildTownShop();
+		BuildAnimals();
+		BuildProgress();
+		BuildHiddenObjects();
+		BuildParts();
+		foreach (GameObject prefab in prefabs)
+			EngineHost.MakePrefab(prefab);
+		entities.prefabs = prefabs.ToArray();
+
+		foreach (Component window in new Component[] { guid.Bank, guid.buyTerrWND, guid.repairWindow, guid.presents, chestWindow, friendQuests, guid.notEnoughWindow, guid.BgFill, guid.hintWindow, guid.messageWindow, guid.bonusWindow, guid.friendsMenu, guid.loadNetProfileWindow, control.plantMenu.transform, control.taskMenu, control.animalHelp, control.animalHint, control.timerBar })
 			window.gameObject.SetActive(false);
+		foreach (GameObject go in hidden)
+			go.SetActive(false);
 		EngineHost.EndScene();
 		// Windows found through their instance wake up once, then start hidden.
 		storeInc.gameObject.SetActive(false);
-		foreach (GameWindow window in singletons)
-			window.gameObject.SetActive(false);
+		foreach (GameObject go in woken)
+			go.SetActive(false);
 	}
 
 	MessageWindow MessageWindow()
@@ -224,10 +256,9 @@ public class FarmScene : IDisposable
 	/// <summary>
 	/// The entity prefabs the layouts and profiles name.
 	/// </summary>
-	GameObject[] Prefabs()
+	void Prefabs()
 	{
-		Transform root = new GameObject("Prefabs").transform;
-		List<GameObject> prefabs = new List<GameObject>();
+		Transform root = prefabRoot;
 		EntityHouse house = Entity<EntityHouse>("House", root, State("house", PlaintState.NONE, "house"));
 		house.transform.position = new Vector3(8, 0, 8);
 		prefabs.Add(house.gameObject);
@@ -282,9 +313,6 @@ public class FarmScene : IDisposable
 		mine.WhoAmI = EntityTypes.MINE;
 		prefabs.Add(mine.gameObject);
 
-		foreach (GameObject prefab in prefabs)
-			EngineHost.MakePrefab(prefab);
-		return prefabs.ToArray();
 	}
 
 	static EntityGarbage Garbage(string name, EntityTypes type, string tool, params EntityDropItem[] drops)

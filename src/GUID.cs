@@ -175,8 +175,14 @@ public class GUID : MonoBehaviour
 		Toggle(bonusWindow, true);
 	}
 
+	/// <summary>
+	/// Opens the bank on the currency asked for, remembering where from for the purchase's report.
+	/// </summary>
 	public void ShowBank(string itemName, bool pFlag, string from)
 	{
+		BankWindow.from = from;
+		Bank.title.text = Language.GetValue("BANK_" + itemName.ToUpper());
+		Bank.visible = true;
 	}
 
 	public void showTownShop(EntityShop shop)
