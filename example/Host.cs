@@ -147,6 +147,7 @@ public class Host
 		StringBuilder text = new StringBuilder();
 		text.AppendLine(Profile.MyFarm ? "own farm" : "farm of " + (Profile.curFriend != null ? Profile.curFriend.FBid : "?"));
 		text.AppendLine("level " + Player.instance.level + ", experience " + Player.instance.experience);
+		text.AppendLine("music " + (SoundControl.instance.audio.isPlaying ? "on" : "off") + ", sounds " + (SoundControl.instance.enableSounds ? "on" : "off"));
 		PlayerItems items = PlayerItems.instance;
 		text.AppendLine("items: " + string.Join(", ", items.itemsKeys().Select(k => k + " " + PlayerItems.itemCount(k))));
 		List<EntityBase> entities = UnityEngine.Object.FindObjectsOfType<EntityBase>().OrderBy(e => e.ID).ToList();

@@ -2,8 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The start of the game: reads the tables and loads the player's farm, then looks once for a profile tied to
-/// this device.
+/// The start of the game: reads the tables, applies the sound settings and loads the player's farm, then looks
+/// once for a profile tied to this device.
 /// </summary>
 public class Game : MonoBehaviour
 {
@@ -14,6 +14,7 @@ public class Game : MonoBehaviour
 	IEnumerator Start()
 	{
 		Mage.Init();
+		SoundControl.Unserialize();
 		NetworkProfile.loadMyProfile(WrapperBase.myAcc);
 		while (!Profile.Loaded)
 			yield return null;

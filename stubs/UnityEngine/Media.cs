@@ -89,5 +89,7 @@ namespace UnityEngine
 		internal string playing;
 
 		public void CrossFade(string animation) => playing = animation;
+
+		public bool IsPlaying(string name) => playing == name;
 	}
 }

@@ -1,0 +1,121 @@
+using UnityEngine;
+using Xunit;
+
+public class PartsTests : FarmTest
+{
+	[Fact]
+	public void MusicTogglesWithoutRestartingAndSoundsPlayOnlyWhenOn()
+	{
+		Start();
+		SoundControl sound = SoundControl.instance;
+		Assert.Equal("music", sound.audio.clip.name);
+		Assert.True(sound.audio.isPlaying);
+		sound.audio.clip = sound.coinSound;
+		SoundControl.EnableMusic(true);
+		Assert.Same(sound.coinSound, sound.audio.clip);
+		SoundControl.EnableMusic(false);
+		Assert.False(sound.audio.isPlaying);
+
+		PlayerItems.AddItem("coin", 1, GameObject.Find("Throne"), false, false);
+		AudioSource effects = GameObject.Find("NGUI Sound").GetComponent<AudioSource>();
+		Assert.Same(sound.coinSound, effects.clip);
+		sound.enableSounds = false;
+		sound.PlaySound(sound.buttonSound);
+		Assert.Same(sound.coinSound, effects.clip);
+
+		sound.serializedSettings = "{}";
+		SoundControl.Unserialize();
+		Assert.True(sound.enableMusic && sound.enableSounds);
+		sound.enableSounds = false;
+		sound.serializedSettings = SoundControl.Serialize();
+		SoundControl.Unserialize();
+		Assert.True(sound.enableMusic);
+		Assert.False(sound.enableSounds);
+	}
+
+	[Fact]
+	public void CharacterWalksToItsPointAndIdlesThere()
+	{
+		Start();
+		CharacterControl walker = Control.characterManager;
+		Animation clips = walker.GetComponent<Animation>();
+		walker.SetTargetPoint(new Vector3(9, 0, 11));
+		Run(1);
+		Assert.True(clips.IsPlaying("walk"));
+		Assert.Equal(0f, walker.transform.position.y);
+		Assert.InRange(walker.transform.position.z, 9.6f, 9.8f);
+		walker.run = true;
+		Run(0.1f);
+		Assert.True(clips.IsPlaying("run"));
+		Run(3);
+		Assert.False(walker.move);
+		Assert.True(clips.IsPlaying("idle"));
+		Assert.InRange(Vector3.Distance(walker.transform.position, new Vector3(9, 0, 11)), 0f, 0.1f);
+
+		walker.Teleport(GameObject.Find("Throne").transform);
+		Assert.Equal(new Vector3(10, 0, 12), walker.transform.position);
+	}
+
+	[Fact]
+	public void AnchorHidesItsOtherButtonsAndTheBackdropItsDisablers()
+	{
+		Start();
+		GameObject friends = GameObject.Find("DragButton");
+		GameObject coins = GameObject.Find("Coins");
+		ControlAnchor.EnableButThis(coins, false);
+		Assert.False(friends.activeSelf);
+		Assert.True(coins.activeSelf);
+		Assert.False(ControlAnchor.isElementsVisible);
+		ControlAnchor.EnableButThis(coins, true);
+		Assert.True(friends.activeSelf && friends.GetComponent<Collider>().enabled);
+
+		GameObject bar = GameObject.Find("ExpBar");
+		GUID.instance.BgFill.gameObject.SetActive(true);
+		Assert.False(bar.activeSelf);
+		GUID.instance.BgFill.gameObject.SetActive(false);
+		Assert.True(bar.activeSelf);
+	}
+
+	[Fact]
+	public void ButtonHandsItsActionToItsClickMethod()
+	{
+		Start();
+		ButtonClick button = GUID.instance.loadNetProfileYes;
+		int calls = 0;
+		button.clickAction = () => calls++;
+		GUID.instance.loadNetProfileWindow.visible = true;
+		button.gameObject.SendMessage("OnClick");
+		Assert.Equal(1, calls);
+		System.Action handed = null;
+		button.clickMethod = action => handed = action;
+		button.gameObject.SendMessage("OnClick");
+		Assert.Equal(1, calls);
+		Assert.Same(button.clickAction, handed);
+	}
+
+	[Fact]
+	public void HintWindowFadesItsWidgetsAndDropSpritesShowTheirItem()
+	{
+		Start();
+		EngineHost.SetSpriteSize("axe", 40, 20);
+		HintItem hint = GUID.Hint.GetComponentsInChildren<HintItem>(true)[0];
+		PlayerItems.AddItem("axe", 2, null, false, false);
+		hint.init(new ItemPrice("axe", 2));
+		Assert.Equal(new Color(.317f, .121f, .125f, 1), hint.count.color);
+		Assert.Equal(new Vector3(40, 20, 1), hint.sprite.transform.localScale);
+		GUID.Hint.visible = true;
+		Run(0.1f);
+		Assert.InRange(hint.count.color.a, 0f, 0.1f);
+		Run(0.4f);
+		Assert.Equal(1f, hint.count.color.a);
+		GUID.Hint.visible = false;
+		Run(0.5f);
+		Assert.False(GUID.Hint.visible);
+		Assert.Equal(0f, hint.count.color.a);
+
+		PlayerItems.AddItem("wood", 1, GameObject.Find("Throne"), false, false);
+		DropSprite drop = GameObject.Find("wood 1").GetComponent<DropSprite>();
+		Assert.Equal("wood", drop.GetComponent<UISprite>().spriteName);
+		Assert.Equal("Throne", drop.myEntity.name);
+	}
+}
