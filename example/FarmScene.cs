@@ -66,6 +66,8 @@ public partial class FarmScene : IDisposable
 		Control.currentTarget = null;
 		Control.currentTargetEntity = null;
 		ControlMoveTarget.enable = false;
+		HiddenObjectProcessor.hintCount = 0;
+		HiddenObjectProcessor.timeStatus = 0;
 		server = new GameServer(folder);
 		Profile.Server = server.Start();
 		Profile.ServerURL = "/profile";
@@ -106,7 +108,6 @@ public partial class FarmScene : IDisposable
 		Box(Add<Section>("NorthSection", Add<Sections>("Sections", world).transform).gameObject, new Vector3(10, 0, 26), new Vector3(20, 0.2f, 6), ClickableLayer);
 		GameObject.Find("NorthSection").GetComponent<Section>().level = 5;
 		Box(Add<DeskBuilding>("Board", world).gameObject, new Vector3(18, 0, 14), Vector3.one, ClickableLayer);
-		HiddenObjectProcessor.places = new Vector3[] { new Vector3(2, 0, 2), new Vector3(12, 0, 16), new Vector3(18, 0, 2), new Vector3(3, 0, 11) };
 		EntityStorage storage = Entity<EntityStorage>("Storage", world, State("storage", PlaintState.NONE, "storage"));
 		storage.needMaterials = new ItemPrice[] { new ItemPrice("wood", 0), new ItemPrice("stone", 0), new ItemPrice("metal", 0) };
 		storage.transform.position = new Vector3(4, 0, 4);

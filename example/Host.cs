@@ -157,6 +157,11 @@ public class Host
 			text.AppendLine(string.Format(CultureInfo.InvariantCulture, "entity {0} ID {1} state {2} ({6}) timer {3} at ({4:0.##}, {5:0.##}) screen ({7:0}, {8:0})", e.name, e.ID,
 				e.currentState != null ? e.currentState.name : "-", e.currentTimer > 0 ? (e.currentTimer - Clocks.time) + "s" : "-", e.transform.position.x, e.transform.position.z, e.currentState != null ? e.ActionState().ToString() : "-", screen.x, screen.y));
 		}
+		foreach (hiddenGameObject h in UnityEngine.Object.FindObjectsOfType<hiddenGameObject>())
+		{
+			Vector3 screen = Camera.main.WorldToScreenPoint(h.transform.position);
+			text.AppendLine(string.Format(CultureInfo.InvariantCulture, "hidden {0} at ({1:0.##}, {2:0.##}) screen ({3:0}, {4:0})", h.spriteName, h.transform.position.x, h.transform.position.z, screen.x, screen.y));
+		}
 		text.AppendLine("target: " + (Control.currentTarget != null ? Control.currentTarget.name : "none") + (Control.instance.activeItem ? ", holding " + Control.instance.activeItem.name : string.Empty));
 		text.AppendLine(string.Format(CultureInfo.InvariantCulture, "camera at ({0:0.##}, {1:0.##})", Camera.main.transform.position.x, Camera.main.transform.position.z));
 		foreach (MonoBehaviour window in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
