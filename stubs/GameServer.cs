@@ -1,4 +1,5 @@
 // Stand-in for the game's profile server: an HttpListener on 127.0.0.1 that serves and saves profile files.
+// Its rate page (/rate/) answers the link of the game's store page.
 using System;
 using System.Collections.Specialized;
 using System.IO;
@@ -86,6 +87,8 @@ public class GameServer
 					: File.Exists(Local(id + ".zip")) ? baseUrl + "/files/" + id + ".zip" : "-");
 			else if (mode == "SAVE" && !string.IsNullOrEmpty(id) && ctx.Request.HttpMethod == "POST")
 				body = Text(Save(id, ctx.Request));
+			else if (path == "/rate/")
+				body = Text("https://store.example/" + query["platform"] + "/" + query["game"]);
 			else if (path.StartsWith("/files/") && File.Exists(Local(path.Substring(7))))
 				body = File.ReadAllBytes(Local(path.Substring(7)));
 			else

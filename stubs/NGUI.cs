@@ -96,6 +96,8 @@ public class UICheckbox : MonoBehaviour
 		mChecked = startsChecked;
 		mStarted = true;
 	}
+
+	private void OnClick() => isChecked = !isChecked;
 }
 
 public class UIRoot : MonoBehaviour

@@ -137,6 +137,9 @@ namespace UnityEngine
 
 		public static void AddAchievement(string id, int totalSteps) => PlayGamesPlatform.Add(id, totalSteps);
 
+		/// <summary>Pays the purchase the game last asked the billing stand-in for.</summary>
+		public static void PayPurchase() => Billing.Pay();
+
 		public static void Reset()
 		{
 			suspended = false;
