@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -17,13 +18,33 @@ public class Profile : MonoBehaviour
 	public static string ServerURL = string.Empty;
 	public TextAsset defaultEntities;
 
+	/// <summary>
+	/// The goods bought in this run, by sku.
+	/// </summary>
+	public static List<string> buys = new List<string>();
+
 	void Awake()
 	{
 		instance = this;
+		Player.LevelUpEvent += OnLevelUp;
+	}
+
+	void OnDestroy()
+	{
+		Player.LevelUpEvent -= OnLevelUp;
+	}
+
+	/// <summary>
+	/// Saves once the level-up window has closed, so the new level and its bonus are kept.
+	/// </summary>
+	void OnLevelUp()
+	{
+		saveNow(true, false, "level up");
 	}
 
 	public static void addBuy(string sku)
 	{
+		buys.Add(sku);
 	}
 
 	/// <summary>
