@@ -20,7 +20,8 @@ public class Language
 	}
 
 	/// <summary>
-	/// The text for a key with {0} and {1} replaced by the two values; an unknown key gives the key itself.
+	/// The text for a key with {0} and {1} replaced by the two values and {server} by the game server's address
+	/// (Profile.Server); an unknown key gives the key itself.
 	/// </summary>
 	public static string GetValue(string key, string param1 = "", string param2 = "")
 	{
@@ -29,7 +30,7 @@ public class Language
 		string text;
 		if (key == null || !texts.TryGetValue(key, out text))
 			text = key;
-		return text == null ? null : text.Replace("{0}", param1).Replace("{1}", param2);
+		return text == null ? null : text.Replace("{0}", param1).Replace("{1}", param2).Replace("{server}", Profile.Server);
 	}
 
 	static void Read()
