@@ -267,6 +267,7 @@ public partial class FarmScene : IDisposable
 		prefabs.Add(Garbage("Snag", EntityTypes.TREE, "axe", Drop("wood", 2, 4), Drop("experience", 5, 6)).gameObject);
 
 		EntityThrone throne = Entity<EntityThrone>("Throne", root, State("throne", PlaintState.READY, "throne"));
+		throne.WhoAmI = EntityTypes.THRONE;
 		throne.states[0].requiredItems = new ItemPrice[] { new ItemPrice("coin", 50) };
 		throne.states[0].dropItems = new EntityDropItem[] { Drop("ruby", 1, 2) };
 		prefabs.Add(throne.gameObject);

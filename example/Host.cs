@@ -149,6 +149,7 @@ public class Host
 		text.AppendLine("level " + Player.instance.level + ", experience " + Player.instance.experience);
 		PlayerItems items = PlayerItems.instance;
 		text.AppendLine("items: " + string.Join(", ", items.itemsKeys().Select(k => k + " " + PlayerItems.itemCount(k))));
+		text.AppendLine("hud: coins " + GUID.instance.coinLabel.text + ", rubies " + GUID.instance.rubyLabel.text + ", experience " + ExpBar.instance.expLabel.text + ", level " + ExpBar.instance.levelLabel.text);
 		List<EntityBase> entities = UnityEngine.Object.FindObjectsOfType<EntityBase>().OrderBy(e => e.ID).ToList();
 		foreach (EntityBase e in entities)
 		{
@@ -163,7 +164,8 @@ public class Host
 			if (window is GameWindow || window is MessageWindow || window is LUWindow || window is SeedMenuContainer || window is TaskMenu || window is TimerBar)
 			{
 				IEnumerable<string> labels = window.GetComponentsInChildren<UILabel>().Select(l => l.name + "=\"" + l.text + "\"")
-					.Concat(window.GetComponentsInChildren<GardenBedItem>().Select(item => "item " + item.name));
+					.Concat(window.GetComponentsInChildren<GardenBedItem>().Select(item => "item " + item.name))
+					.Concat(window.GetComponentsInChildren<LUItem>().Select(item => "item " + item.sprite.spriteName + " " + item.info.text));
 				text.AppendLine("window " + window.name + ": " + string.Join(" ", labels));
 			}
 		}
