@@ -185,8 +185,28 @@ public class GUID : MonoBehaviour
 		Bank.visible = true;
 	}
 
+	/// <summary>
+	/// Opens the town shop with a pick button for each of the shop's goods the player holds.
+	/// </summary>
 	public void showTownShop(EntityShop shop)
 	{
+		List<string> held = new List<string>();
+		foreach (string item in shop.myGoods)
+		{
+			if (PlayerItems.itemCount(item) > 0)
+				held.Add(item);
+		}
+		for (int i = 0; i < townShopWindow.goods.Length; i++)
+		{
+			ButtonClick button = townShopWindow.goods[i];
+			button.gameObject.SetActive(i < held.Count);
+			if (i >= held.Count)
+				continue;
+			string item = held[i];
+			button.label.text = item + " " + PlayerItems.itemCount(item);
+			button.clickAction = delegate { townShopWindow.visible = false; townShopWindow.sell(shop, item); };
+		}
+		townShopWindow.visible = true;
 	}
 
 	/// <summary>
