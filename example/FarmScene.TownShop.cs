@@ -4,12 +4,13 @@ using UnityEngine;
 public partial class FarmScene
 {
 	/// <summary>
-	/// The town shop prefab (in the default layout), the delivery car and the town shop window.
+	/// The town shop (a part of the town's Sections, which save it), the delivery car and the town shop window.
 	/// </summary>
 	partial void BuildTownShop()
 	{
-		EntityShop shop = Entity<EntityShop>("Shop", prefabRoot, State("sleep", PlaintState.EMPTY, "shop"), State("sell", PlaintState.GROW, "shop_sell"), State("ready", PlaintState.READY, "shop_ready"), State("broken", PlaintState.BROKEN, "shop_broken"));
+		EntityShop shop = Entity<EntityShop>("Shop", GameObject.Find("Sections").transform, State("sleep", PlaintState.EMPTY, "shop"), State("sell", PlaintState.GROW, "shop_sell"), State("ready", PlaintState.READY, "shop_ready"), State("broken", PlaintState.BROKEN, "shop_broken"));
 		shop.WhoAmI = EntityTypes.BUILDING;
+		shop.ID = 9;
 		shop.transform.position = new Vector3(12, 0, 2);
 		shop.states[0].nextState = "sell";
 		shop.states[1].nextState = "ready";
@@ -19,7 +20,6 @@ public partial class FarmScene
 		GameObject mark = Add<Transform>("coinMark", shop.transform).gameObject;
 		mark.AddComponent<LibUniSWF.SpriteSheet>().animations = new string[] { "tableReady", "tableSleep" };
 		shop.coinMark = mark.AddComponent<SpriteSheetMovieClipBehaviour>();
-		prefabs.Add(shop.gameObject);
 
 		EntityCar car = Entity<EntityCar>("Car", world, State("wait", PlaintState.NONE, "car"), State("go", PlaintState.GROW, "car_go"), State("back", PlaintState.GROW, "car_back"));
 		car.transform.position = new Vector3(6, 0, 1);

@@ -34,14 +34,17 @@ public class EntityCar : EntityBase
 	{
 		quest = pQuest;
 		dest = destination;
-		myWay = null;
-		foreach (EntityShop shop in PlayerEntities.instance.GetComponentsInChildren<EntityShop>(true))
-		{
-			if (shop.CurrentQuest == pQuest)
-				myWay = shop;
-		}
+		myWay = Shop(shop => shop.CurrentQuest == pQuest);
 		currentTimer = Clocks.time;
 		ChangeState(carsState.go.ToString());
+	}
+
+	/// <summary>
+	/// The town's shop that matches.
+	/// </summary>
+	static EntityShop Shop(Predicate<EntityShop> match)
+	{
+		return Array.Find(Sections.instance.GetComponentsInChildren<EntityShop>(true), match);
 	}
 
 	void Update()
@@ -161,7 +164,8 @@ public class EntityCar : EntityBase
 		}
 		quest = new QuestType(new JSONObject(data["quest"].str));
 		dest = (carDestEnum)Enum.Parse(typeof(carDestEnum), data["dest"].str);
-		myWay = PlayerEntities.GetEntityByID<EntityBase>((int)data["way"].n);
+		int way = (int)data["way"].n;
+		myWay = Shop(shop => shop.ID == way);
 		currentTimer = long.Parse(data["timer"].str);
 		currentState = GetStateByName(data["state"].str);
 		carState = (carsState)Enum.Parse(typeof(carsState), currentState.name);

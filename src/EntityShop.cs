@@ -58,8 +58,6 @@ public class EntityShop : EntityBase
 
     public override void AttachToParent()
     {
-        if (myTrans.parent == null)
-            myTrans.parent = PlayerEntities.instance.gameObject.transform;
     }
 
 
@@ -130,7 +128,6 @@ public class EntityShop : EntityBase
         if (data.HasField("timer") && data["timer"].str != string.Empty)
             currentTimer = long.Parse(data["timer"].str);
 
-        AttachToParent();
         lounch();
     }
 

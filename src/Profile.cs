@@ -73,7 +73,7 @@ public class Profile : MonoBehaviour
 			case "store": return EntityStorage.instance.Serialize().print();
 			case "mobs": return Mobs.Serialize();
 			case "terrains": return Terrains.instance.Serialize();
-			case "sections": return Sections.SerializedObjects;
+			case "sections": return Sections.Serialize();
 			case "items": return PlayerItems.Serialize();
 			case "FB": return WrapperBase.Serialize();
 			case "Friends": return Friends.Serialize();

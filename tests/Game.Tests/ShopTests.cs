@@ -108,7 +108,7 @@ public class ShopTests : FarmTest
 	[Fact]
 	public void SavedWorkersCountForTheirFriendsAndUnknownOnesAreCleared()
 	{
-		File.WriteAllText(Path.Combine(folder, "player1", "user_entities.txt"), "[{\"asset\":\"Shop\",\"ID\":9,\"shopWorkers\":\"{\\\"Worker0\\\":\\\"friend1\\\",\\\"Worker1\\\":\\\"stranger\\\",\\\"Worker2\\\":\\\"friend1\\\"}\"}]");
+		File.WriteAllText(Path.Combine(folder, "player1", "user_sections.txt"), "[{\"asset\":\"Shop\",\"ID\":9,\"shopWorkers\":\"{\\\"Worker0\\\":\\\"friend1\\\",\\\"Worker1\\\":\\\"stranger\\\",\\\"Worker2\\\":\\\"friend1\\\"}\"}]");
 		Start();
 		EntityShop shop = (EntityShop)Entity("Shop");
 		Assert.Equal(2, Friends.instance.friends["friend1"].works);
