@@ -473,7 +473,7 @@ public class Control : MonoBehaviour
                         }
                         else if(tt.WhoAmI == EntityTypes.MOB)
                         {
-	                        if(tt.ActionState() == PlaintState.NONE) // show mob quest
+	                        if(tt.ActionState() == PlaintState.EMPTY) // show mob quest
 							{
 								GUID.instance.showMobQuest(tt);
                                  IsoCameraMove.SetTarget(tt?tt.texturedObject:ii, needShowMenu, pMoving);
