@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The wharf: tourists that were served hand it a task (MakeTask).
+/// The wharf: a tourist that was served hands it a task (MakeTask), which moves it on to its next state.
 /// </summary>
 public class EntityWharf : EntityBase
 {
@@ -9,6 +9,7 @@ public class EntityWharf : EntityBase
 
 	public void MakeTask(EntityTourist tourist)
 	{
+		NextState();
 	}
 
 	public override void AfterWake()

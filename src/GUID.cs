@@ -30,6 +30,9 @@ public class GUID : MonoBehaviour
 	public GameWindow loadNetProfileWindow, notEnoughWindow;
 	public HintItem[] notEnoughItems;
 	public ButtonClick loadNetProfileYes, loadNetProfileNo;
+	public GameWindow lastSeedWindow;
+	public ButtonClick lastSeedYes, lastSeedNo;
+	public UILabel lastSeedLabel;
 	public UILabel coinLabel, rubyLabel, terrainLabel, repairLabel;
 	public bool blackScreen;
 
@@ -112,7 +115,8 @@ public class GUID : MonoBehaviour
 
 	public void showMobQuest(EntityBase entity)
 	{
-		Toggle(QuestWindow.instance, true);
+		if (QuestWindow.instance != null)
+			QuestWindow.instance.show(entity);
 	}
 
 	public void hideMobQuest()
@@ -208,8 +212,21 @@ public class GUID : MonoBehaviour
 		yield break;
 	}
 
+	/// <summary>
+	/// Asks before a visitor takes the last seeds of a kind: yes gives them (LastSeed.confirmed lets the seed check
+	/// pass once), no keeps them.
+	/// </summary>
 	public void lastSeed(List<string> seeds, EntityBase entity, string pName)
 	{
+		lastSeedLabel.text = Language.GetValue("LAST_SEED", string.Join(", ", seeds));
+		lastSeedYes.clickAction = delegate
+		{
+			lastSeedWindow.visible = false;
+			LastSeed.confirmed = true;
+			entity.SendMessage("execQuest", false, SendMessageOptions.DontRequireReceiver);
+		};
+		lastSeedNo.clickAction = delegate { lastSeedWindow.visible = false; };
+		lastSeedWindow.visible = true;
 	}
 
 	/// <summary>
