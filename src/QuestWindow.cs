@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The request of the visitor tapped: the item asked for (its name, and its count against what the player holds), the coins it pays, and the
-/// give button, which runs the visitor's give path (execQuest(false)).
+/// The request of the visitor tapped: the item asked for (its name, and its count against what the player holds),
+/// the coins it pays, and the give button, which runs the visitor's give path (execQuest(false)).
 /// </summary>
 public class QuestWindow : GameWindow
 {
