@@ -1,18 +1,18 @@
-using UnityEngine;
-
-public class AnimalHelp : MonoBehaviour
+/// <summary>
+/// Tells how to use a dock whose animals can work: what to drag them onto.
+/// </summary>
+public class AnimalHelp : GameWindow
 {
-	EntityBase entity;
+	public UILabel label;
 
-	public void Show(EntityBase pEntity)
+	public void Show(EntityBase entity)
 	{
-		entity = pEntity;
-		gameObject.SetActive(true);
+		label.text = Language.GetValue("ANIMAL_" + entity.GetComponent<EntityAnimalDock>().affectAction);
+		visible = true;
 	}
 
 	public void Hide()
 	{
-		entity = null;
-		gameObject.SetActive(false);
+		visible = false;
 	}
 }
