@@ -32,6 +32,7 @@ public class GUID : MonoBehaviour
 	public ButtonClick loadNetProfileYes, loadNetProfileNo;
 	public UILabel coinLabel, rubyLabel, terrainLabel, repairLabel;
 	public bool blackScreen;
+	public float notEnoughDelay = 1f;
 
 	void Awake()
 	{
@@ -203,9 +204,16 @@ public class GUID : MonoBehaviour
 		notEnoughWindow.visible = true;
 	}
 
+	/// <summary>
+	/// Shows what is missing (count more of the item than the player holds) for notEnoughDelay seconds, then opens
+	/// the bank on that item.
+	/// </summary>
 	public IEnumerator notEnoughtDelay(string itemName, int count, string from)
 	{
-		yield break;
+		notEnought(new ItemPrice[] { new ItemPrice(itemName, PlayerItems.itemCount(itemName) + count) }, null, from);
+		yield return new WaitForSeconds(notEnoughDelay);
+		notEnoughWindow.visible = false;
+		ShowBank(itemName, false, from);
 	}
 
 	public void lastSeed(List<string> seeds, EntityBase entity, string pName)

@@ -6,6 +6,9 @@ using UnityEngine;
 /// </summary>
 public class NerdFlurry
 {
+	static int level = -1;
+	static float levelSince;
+
 	public static void log(string eventName, string parameters, bool timed = false)
 	{
 		Debug.Log("analytics: " + eventName + (timed ? " (timed)" : string.Empty) + " | " + parameters);
@@ -41,13 +44,25 @@ public class NerdFlurry
 		return num("Rubies", PlayerItems.instance != null ? PlayerItems.itemCount(PlayerItems.rubyName) : 0);
 	}
 
+	/// <summary>
+	/// Minutes played in this run.
+	/// </summary>
 	public static string totalTime()
 	{
-		return string.Empty;
+		return num("Total Time", (int)(Time.time / 60f));
 	}
 
+	/// <summary>
+	/// Minutes played at the current level in this run, counted from the first event that saw the level.
+	/// </summary>
 	public static string levTime()
 	{
-		return string.Empty;
+		int current = Player.instance != null ? Player.instance.level : 0;
+		if (current != level)
+		{
+			level = current;
+			levelSince = Time.time;
+		}
+		return num("Level Time", (int)((Time.time - levelSince) / 60f));
 	}
 }

@@ -26,8 +26,14 @@ public class StoryList : MonoBehaviour
 			Quests[name] = new StoryQuest();
 	}
 
+	/// <summary>
+	/// A speed-up completes the story quest named "speedUp", when there is one.
+	/// </summary>
 	public static void speedUp(string productName)
 	{
+		StoryQuest quest;
+		if (instance.Quests.TryGetValue("speedUp", out quest))
+			quest.isComplete = 1;
 	}
 
 	public static void unSerialize()

@@ -1,6 +1,10 @@
+/// <summary>
+/// The wharf's window; its speed-up button boosts the entity the window was opened for.
+/// </summary>
 public class WharfWindow : GameWindow
 {
 	public static WharfWindow instance;
+	public EntityBase entity;
 
 	void Awake()
 	{
@@ -9,5 +13,7 @@ public class WharfWindow : GameWindow
 
 	public void doBoost()
 	{
+		if (entity != null)
+			entity.boost();
 	}
 }
