@@ -35,6 +35,7 @@ public class GUID : MonoBehaviour
 	public UILabel lastSeedLabel;
 	public UILabel coinLabel, rubyLabel, terrainLabel, repairLabel;
 	public bool blackScreen;
+	public float notEnoughDelay = 1f;
 
 	void Awake()
 	{
@@ -227,9 +228,16 @@ public class GUID : MonoBehaviour
 		notEnoughWindow.visible = true;
 	}
 
+	/// <summary>
+	/// Shows what is missing (count more of the item than the player holds) for notEnoughDelay seconds, then opens
+	/// the bank on that item.
+	/// </summary>
 	public IEnumerator notEnoughtDelay(string itemName, int count, string from)
 	{
-		yield break;
+		notEnought(new ItemPrice[] { new ItemPrice(itemName, PlayerItems.itemCount(itemName) + count) }, null, from);
+		yield return new WaitForSeconds(notEnoughDelay);
+		notEnoughWindow.visible = false;
+		ShowBank(itemName, false, from);
 	}
 
 	/// <summary>
