@@ -3,8 +3,8 @@ using UnityEngine;
 public partial class FarmScene
 {
 	/// <summary>
-	/// The parts the scene holds where the game would: the HUD anchor, the backdrop, the hint window and the
-	/// walking character on the farm (sound is on the camera).
+	/// The parts the scene holds where the game would: the HUD anchor, the backdrop, the hint window, the wharf's
+	/// window with its speed-up button and the walking character on the farm (sound is on the camera).
 	/// </summary>
 	partial void BuildParts()
 	{
@@ -13,6 +13,11 @@ public partial class FarmScene
 		guid.BgFill.gameObject.AddComponent<bgFill>().disablers = new GameObject[] { GameObject.Find("ExpBar") };
 		guid.hintWindow.gameObject.AddComponent<HintTween>();
 		Hint("HintItem", guid.hintWindow.transform);
+
+		guid.wharfWindow = Add<WharfWindow>("WharfWindow", gui);
+		Add<SpeedUpClick>("WharfSpeedUp", guid.wharfWindow.transform);
+		woken.Add(guid.wharfWindow.gameObject);
+		GameObject.Find("Wharf").GetComponent<EntityWharf>().WhoAmI = EntityTypes.BUILDING;
 
 		CharacterControl walker = Add<CharacterControl>("Character", world);
 		walker.transform.position = new Vector3(9, 0, 9);

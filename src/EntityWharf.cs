@@ -100,5 +100,12 @@ public class EntityWharf : EntityBase
 	public override bool revert { get; set; }
 	public override void ChangeViewState(AnimationSituation pSituation) { }
 	public override void placed() { afterPlaced(); }
-	public override void OnClick() { }
+	/// <summary>
+	/// Opens the wharf's window on the wharf.
+	/// </summary>
+	public override void OnClick()
+	{
+		GUID.instance.wharfWindow.entity = this;
+		GUID.instance.wharfWindow.visible = true;
+	}
 }

@@ -118,4 +118,30 @@ public class PartsTests : FarmTest
 		Assert.Equal("wood", drop.GetComponent<UISprite>().spriteName);
 		Assert.Equal("Throne", drop.myEntity.name);
 	}
+
+	[Fact]
+	public void SpeedUpReachesTheTimerBarFirstAndTheWharfWindowSecond()
+	{
+		Start();
+		Run(0.5f);
+		Host host = new Host(System.IO.TextWriter.Null);
+		EntityFruit[] apples = All<EntityFruit>();
+		Control.instance.ChangeCurrentTarget(apples[0].gameObject);
+		Control.instance.doShowMenu();
+		GUID.instance.wharfWindow.entity = apples[1];
+		host.Execute("press SpeedUp");
+		Run(1);
+		Assert.Equal(-1, apples[0].currentTimer);
+		Assert.True(apples[1].currentTimer > 0);
+
+		Control.instance.closeAllInterfaces();
+		host.Execute("tap Wharf");
+		Run(1);
+		Assert.True(GUID.instance.wharfWindow.visible);
+		Assert.Equal("Wharf", GUID.instance.wharfWindow.entity.name);
+		GUID.instance.wharfWindow.entity = apples[1];
+		host.Execute("press WharfSpeedUp");
+		Run(1);
+		Assert.Equal(-1, apples[1].currentTimer);
+	}
 }
