@@ -12,7 +12,6 @@ public partial class FarmScene
 		GameObject.Find("DragButton").AddComponent<Collider>();
 		guid.BgFill.gameObject.AddComponent<bgFill>().disablers = new GameObject[] { GameObject.Find("ExpBar") };
 		guid.hintWindow.gameObject.AddComponent<HintTween>();
-		Hint("HintItem", guid.hintWindow.transform);
 
 		guid.wharfWindow = Add<WharfWindow>("WharfWindow", gui);
 		Add<SpeedUpClick>("WharfSpeedUp", guid.wharfWindow.transform);

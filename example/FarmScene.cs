@@ -158,10 +158,9 @@ public partial class FarmScene : IDisposable
 		guid.loadNetProfileWindow = Add<GameWindow>("LoadNetProfileWindow", gui);
 		guid.loadNetProfileYes = Add<ButtonClick>("LoadNetProfileYes", guid.loadNetProfileWindow.transform);
 		guid.loadNetProfileNo = Add<ButtonClick>("LoadNetProfileNo", guid.loadNetProfileWindow.transform);
-		guid.notEnoughWindow = Add<GameWindow>("NotEnoughWindow", gui);
-		guid.notEnoughItems = new HintItem[3];
-		for (int i = 0; i < guid.notEnoughItems.Length; i++)
-			guid.notEnoughItems[i] = Hint("Need" + i, guid.notEnoughWindow.transform);
+		guid.hintItems = new HintItem[3];
+		for (int i = 0; i < guid.hintItems.Length; i++)
+			guid.hintItems[i] = Hint("Need" + i, guid.hintWindow.transform);
 		StoreInc storeInc = Add<StoreInc>("StoreIncWindow", gui);
 		guid.facedQList = Add<FacedQuestList>("QuestList", hud);
 		guid.DropContainer = Add<DropContainer>("Drops", hud);
@@ -217,7 +216,7 @@ public partial class FarmScene : IDisposable
 			EngineHost.MakePrefab(prefab);
 		entities.prefabs = prefabs.ToArray();
 
-		foreach (Component window in new Component[] { guid.Bank, guid.buyTerrWND, guid.repairWindow, guid.presents, chestWindow, friendQuests, guid.notEnoughWindow, guid.BgFill, guid.hintWindow, guid.messageWindow, guid.bonusWindow, guid.friendsMenu, guid.loadNetProfileWindow, control.plantMenu.transform, control.taskMenu, control.animalHelp, control.animalHint, control.timerBar })
+		foreach (Component window in new Component[] { guid.Bank, guid.buyTerrWND, guid.repairWindow, guid.presents, chestWindow, friendQuests, guid.BgFill, guid.hintWindow, guid.messageWindow, guid.bonusWindow, guid.friendsMenu, guid.loadNetProfileWindow, control.plantMenu.transform, control.taskMenu, control.animalHelp, control.animalHint, control.timerBar })
 			window.gameObject.SetActive(false);
 		foreach (GameObject go in hidden)
 			go.SetActive(false);

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Holds the scene's windows and opens or closes them for the other scripts. Hint and SeedMenu are taken from the
-/// inspector fields hintWindow and seedMenu in Awake.
+/// Holds the scene's windows and opens or closes them for the other scripts. Hint (the window of hintItems, which
+/// lists what the player lacks) and SeedMenu are taken from the inspector fields hintWindow and seedMenu in Awake.
 /// </summary>
 public class GUID : MonoBehaviour
 {
@@ -15,6 +15,7 @@ public class GUID : MonoBehaviour
 	public static SeedMenuContainer SeedMenu;
 
 	public GameWindow hintWindow;
+	public HintItem[] hintItems;
 	public SeedMenuContainer seedMenu;
 	public MessageWindow messageWindow;
 	public LUWindow levelUpWindow;
@@ -27,8 +28,7 @@ public class GUID : MonoBehaviour
 	public DropContainer DropContainer;
 	public FacedQuestList facedQList;
 	public GameWindow buyTerrWND, repairWindow, friendsMenu, friendsWindow, storyWind, rateWnd, casinoWindow, wharfRewardWindow, presents;
-	public GameWindow loadNetProfileWindow, notEnoughWindow;
-	public HintItem[] notEnoughItems;
+	public GameWindow loadNetProfileWindow;
 	public ButtonClick loadNetProfileYes, loadNetProfileNo;
 	public GameWindow lastSeedWindow;
 	public ButtonClick lastSeedYes, lastSeedNo;
@@ -215,17 +215,17 @@ public class GUID : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Opens the not-enough window listing the items required, each with what the player holds.
+	/// Opens the hint window listing the items required, each with what the player holds.
 	/// </summary>
 	public void notEnought(ItemPrice[] required, EntityBase entity, string pName)
 	{
-		for (int i = 0; i < notEnoughItems.Length; i++)
+		for (int i = 0; i < hintItems.Length; i++)
 		{
-			notEnoughItems[i].gameObject.SetActive(i < required.Length);
+			hintItems[i].gameObject.SetActive(i < required.Length);
 			if (i < required.Length)
-				notEnoughItems[i].init(required[i]);
+				hintItems[i].init(required[i]);
 		}
-		notEnoughWindow.visible = true;
+		Hint.visible = true;
 	}
 
 	/// <summary>
@@ -236,7 +236,7 @@ public class GUID : MonoBehaviour
 	{
 		notEnought(new ItemPrice[] { new ItemPrice(itemName, PlayerItems.itemCount(itemName) + count) }, null, from);
 		yield return new WaitForSeconds(notEnoughDelay);
-		notEnoughWindow.visible = false;
+		Hint.visible = false;
 		ShowBank(itemName, false, from);
 	}
 

@@ -196,10 +196,10 @@ public class AnimalTests : FarmTest
 		OpenRestingHive(hive);
 		Do("press SpeedUp");
 		Run(0.5f);
-		Assert.Equal("/3", GUID.instance.notEnoughItems[0].count.text);
-		Assert.Equal("4", GUID.instance.notEnoughItems[0].reqCount.text);
+		Assert.Equal("/3", GUID.instance.hintItems[0].count.text);
+		Assert.Equal("4", GUID.instance.hintItems[0].reqCount.text);
 		Run(1);
-		Assert.False(GUID.instance.notEnoughWindow.visible);
+		Assert.False(GUID.Hint.visible);
 		Assert.True(GUID.instance.Bank.visible);
 		Assert.Equal("Speed-up", BankWindow.from);
 		Assert.Equal(3, PlayerItems.itemCount("ruby"));

@@ -82,10 +82,11 @@ public class EntityTests : FarmTest
 		EntityGarbage snag = All<EntityGarbage>().First(g => g.name == "Snag");
 		Assert.Equal(EntityTypes.TREE, snag.WhoAmI);
 		snag.harvest();
-		Assert.True(GUID.instance.notEnoughWindow.visible);
-		Assert.Equal("axe", GUID.instance.notEnoughItems[0].sprite.spriteName);
-		Assert.Equal("/0", GUID.instance.notEnoughItems[0].count.text);
-		Assert.Equal(new Color(1, .2f, 0, 1), GUID.instance.notEnoughItems[0].count.color);
+		Assert.True(GUID.Hint.visible);
+		Assert.Equal("axe", GUID.instance.hintItems[0].sprite.spriteName);
+		Assert.Equal("/0", GUID.instance.hintItems[0].count.text);
+		Run(0.5f);
+		Assert.Equal(new Color(1, .2f, 0, 1), GUID.instance.hintItems[0].count.color);
 
 		PlayerItems.AddItem("axe", 1, null, false, false);
 		Random.seed = 7;
@@ -138,7 +139,7 @@ public class EntityTests : FarmTest
 		Assert.Equal("throne", throne.currentState.name);
 		PlayerItems.RemoveItem("coin", 200, null, "test");
 		throne.harvest();
-		Assert.True(GUID.instance.notEnoughWindow.visible);
+		Assert.True(GUID.Hint.visible);
 		Assert.Equal(8, PlayerItems.itemCount("ruby"));
 	}
 

@@ -39,12 +39,12 @@ public class VisitorTests : FarmTest
 
 		ItemPrice asked = farmer.currentState.requiredItems[0];
 		Give("Farmer");
-		Assert.True(GUID.instance.notEnoughWindow.visible);
+		Assert.True(GUID.Hint.visible);
 		Assert.False(QuestWindow.instance.visible);
 		Assert.Equal("wait", farmer.currentState.name);
 		Assert.Equal(250, PlayerItems.itemCount("coin"));
 
-		GUID.instance.notEnoughWindow.visible = false;
+		GUID.Hint.visible = false;
 		PlayerItems.AddItem("apple", asked.count + 1, null, false, false);
 		int paid = farmer.currentState.dropItems[0].minCount;
 		host.Execute("tap Farmer");
