@@ -156,7 +156,8 @@ public class Host
 		{
 			Vector3 screen = Camera.main.WorldToScreenPoint(e.transform.position);
 			text.AppendLine(string.Format(CultureInfo.InvariantCulture, "entity {0} ID {1} state {2} ({6}) timer {3} at ({4:0.##}, {5:0.##}) screen ({7:0}, {8:0})", e.name, e.ID,
-				e.currentState != null ? e.currentState.name : "-", e.currentTimer > 0 ? (e.currentTimer - Clocks.time) + "s" : "-", e.transform.position.x, e.transform.position.z, e.currentState != null ? e.ActionState().ToString() : "-", screen.x, screen.y));
+				e.currentState != null ? e.currentState.name : "-", e.currentTimer > 0 ? (e.currentTimer - Clocks.time) + "s" : "-", e.transform.position.x, e.transform.position.z, e.currentState != null ? e.ActionState().ToString() : "-", screen.x, screen.y)
+				+ (e.currentState != null && e.currentState.requiredItems.Length > 0 ? " needs " + string.Join(", ", e.currentState.requiredItems.Select(p => p.typeName + " " + p.count)) : string.Empty));
 		}
 		foreach (hiddenGameObject h in UnityEngine.Object.FindObjectsOfType<hiddenGameObject>())
 		{
