@@ -90,27 +90,6 @@ public class EntityAnimalDock : EntityBase
 		}
 	}
 
-	public override void Show()
-	{
-		if (texturedObject != null && !texturedObject.activeSelf)
-		{
-			texturedObject.SetActive(true);
-		}
-	}
-
-	public override void Hide()
-	{
-		if (texturedObject != null && texturedObject.activeSelf)
-		{
-			texturedObject.SetActive(false);
-		}
-	}
-
-	public override PlaintState ActionState()
-	{
-		return currentState == null ? PlaintState.NONE : currentState.plaintState;
-	}
-
 	public override void ChangeState(string stateName)
 	{
 		currentState = GetStateByName(stateName);
@@ -123,14 +102,6 @@ public class EntityAnimalDock : EntityBase
 		if (Control.instance != null)
 		{
 			Control.instance.updateState(this);
-		}
-	}
-
-	public override void NextState()
-	{
-		if (currentState != null && !string.IsNullOrEmpty(currentState.nextState))
-		{
-			ChangeState(currentState.nextState);
 		}
 	}
 
@@ -151,20 +122,6 @@ public class EntityAnimalDock : EntityBase
 			{
 				animal.currentTimer = timer;
 			}
-		}
-	}
-
-	public override void stop()
-	{
-		lounched = false;
-		currentState = null;
-	}
-
-	public override void AttachToParent()
-	{
-		if (myTrans.parent == null)
-		{
-			myTrans.parent = PlayerEntities.instance.gameObject.transform;
 		}
 	}
 
@@ -226,12 +183,4 @@ public class EntityAnimalDock : EntityBase
 		}
 	}
 
-	public override bool canAffect(AnimationSituation pAction) { return false; }
-	public override void Affect(AnimationSituation pAction) { }
-	public override bool setJob(string pName) { return false; }
-	public override bool IsReadyForDrop(DropType dropType = DropType.FIELD) { return false; }
-	public override void harvest() { }
-	public override bool revert { get; set; }
-	public override void ChangeViewState(AnimationSituation pSituation) { }
-	public override void placed() { afterPlaced(); }
 }

@@ -213,26 +213,69 @@ public abstract class EntityBase : MonoBehaviour
 		return best;
 	}
 
-	public abstract PlaintState ActionState();
-	public abstract void Affect(AnimationSituation pAction);
 	public abstract void AfterWake();
-	public abstract void AttachToParent();
-	public abstract void boost();
-	public abstract int boostPrice();
-	public abstract bool canAffect(AnimationSituation pAction);
 	public abstract void ChangeState(string stateName);
-	public abstract void ChangeViewState(AnimationSituation pSituation);
-	public abstract void harvest();
-	public abstract void Hide();
-	public abstract bool IsReadyForDrop(DropType dropType = DropType.FIELD);
 	public abstract void LoadParameters(JSONObject data);
 	public abstract void lounch(bool forcibly = false);
-	public abstract void NextState();
-	public abstract void OnClick();
-	public abstract void placed();
-	public abstract bool revert { get; set; }
 	public abstract JSONObject Serialize();
-	public abstract bool setJob(string pName);
-	public abstract void Show();
-	public abstract void stop();
+
+	// What an entity that does not act on its own does; the farm's kinds override what they do differently.
+
+	public virtual PlaintState ActionState()
+	{
+		return currentState == null ? PlaintState.NONE : currentState.plaintState;
+	}
+
+	public virtual void NextState()
+	{
+		if (currentState != null && !string.IsNullOrEmpty(currentState.nextState))
+		{
+			ChangeState(currentState.nextState);
+		}
+	}
+
+	public virtual void stop()
+	{
+		lounched = false;
+		currentState = null;
+	}
+
+	public virtual void Show()
+	{
+		if (texturedObject != null && !texturedObject.activeSelf)
+		{
+			texturedObject.SetActive(true);
+		}
+	}
+
+	public virtual void Hide()
+	{
+		if (texturedObject != null && texturedObject.activeSelf)
+		{
+			texturedObject.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// Puts an entity that has no parent yet under the player's entities, so it is saved with them.
+	/// </summary>
+	public virtual void AttachToParent()
+	{
+		if (myTrans.parent == null)
+		{
+			myTrans.parent = PlayerEntities.instance.gameObject.transform;
+		}
+	}
+
+	public virtual bool revert { get; set; }
+	public virtual bool canAffect(AnimationSituation pAction) { return false; }
+	public virtual void Affect(AnimationSituation pAction) { }
+	public virtual bool setJob(string pName) { return false; }
+	public virtual bool IsReadyForDrop(DropType dropType = DropType.FIELD) { return false; }
+	public virtual void harvest() { }
+	public virtual void boost() { }
+	public virtual int boostPrice() { return 0; }
+	public virtual void ChangeViewState(AnimationSituation pSituation) { }
+	public virtual void placed() { afterPlaced(); }
+	public virtual void OnClick() { }
 }

@@ -96,27 +96,6 @@ public class EntityCar : EntityBase
 		stop();
 	}
 
-	public override void Show()
-	{
-		if (texturedObject != null && !texturedObject.activeSelf)
-		{
-			texturedObject.SetActive(true);
-		}
-	}
-
-	public override void Hide()
-	{
-		if (texturedObject != null && texturedObject.activeSelf)
-		{
-			texturedObject.SetActive(false);
-		}
-	}
-
-	public override PlaintState ActionState()
-	{
-		return currentState == null ? PlaintState.NONE : currentState.plaintState;
-	}
-
 	/// <summary>
 	/// States are named after carsState. A leg's end time runs on from the previous one, so a trip that went on
 	/// while the game was closed ends when it would have.
@@ -131,14 +110,6 @@ public class EntityCar : EntityBase
 		serializedCar = Serialize().print();
 	}
 
-	public override void NextState()
-	{
-		if (currentState != null && !string.IsNullOrEmpty(currentState.nextState))
-		{
-			ChangeState(currentState.nextState);
-		}
-	}
-
 	public override void lounch(bool forcibly = false)
 	{
 		if ((lounched && !forcibly) || !Profile.MyFarm)
@@ -147,12 +118,6 @@ public class EntityCar : EntityBase
 		}
 		lounched = true;
 		LoadParameters(new JSONObject(serializedCar));
-	}
-
-	public override void stop()
-	{
-		lounched = false;
-		currentState = null;
 	}
 
 	public override void LoadParameters(JSONObject data)
@@ -198,13 +163,4 @@ public class EntityCar : EntityBase
 	}
 
 	public override void AttachToParent() { }
-	public override bool canAffect(AnimationSituation pAction) { return false; }
-	public override void Affect(AnimationSituation pAction) { }
-	public override bool setJob(string pName) { return false; }
-	public override bool IsReadyForDrop(DropType dropType = DropType.FIELD) { return false; }
-	public override void harvest() { }
-	public override void boost() { }
-	public override int boostPrice() { return 0; }
-	public override bool revert { get; set; }
-	public override void placed() { afterPlaced(); }
 }

@@ -6,22 +6,6 @@ using UnityEngine;
 /// </summary>
 public class EntityDecor : EntityBase
 {
-	public override void Show()
-	{
-		if (texturedObject != null && !texturedObject.activeSelf)
-		{
-			texturedObject.SetActive(true);
-		}
-	}
-
-	public override void Hide()
-	{
-		if (texturedObject != null && texturedObject.activeSelf)
-		{
-			texturedObject.SetActive(false);
-		}
-	}
-
 	public override JSONObject Serialize()
 	{
 		if (shopItem != null && shopItem.name == name)
@@ -83,27 +67,5 @@ public class EntityDecor : EntityBase
 		AttachToParent();
 	}
 
-	public override void AttachToParent()
-	{
-		if (myTrans.parent == null)
-		{
-			myTrans.parent = PlayerEntities.instance.gameObject.transform;
-		}
-	}
-
 	public override void AfterWake() { }
-	public override PlaintState ActionState() { return PlaintState.NONE; }
-	public override void NextState() { }
-	public override void stop() { }
-	public override bool canAffect(AnimationSituation pAction) { return false; }
-	public override void Affect(AnimationSituation pAction) { }
-	public override bool setJob(string pName) { return false; }
-	public override bool IsReadyForDrop(DropType dropType = DropType.FIELD) { return false; }
-	public override void harvest() { }
-	public override void boost() { }
-	public override int boostPrice() { return 0; }
-	public override bool revert { get; set; }
-	public override void ChangeViewState(AnimationSituation pSituation) { }
-	public override void placed() { afterPlaced(); }
-	public override void OnClick() { }
 }
