@@ -163,6 +163,7 @@ public partial class FarmScene : IDisposable
 			guid.hintItems[i] = Hint("Need" + i, guid.hintWindow.transform);
 		StoreInc storeInc = Add<StoreInc>("StoreIncWindow", gui);
 		guid.facedQList = Add<FacedQuestList>("QuestList", hud);
+		guid.facedQList.lines = new UILabel[] { Label("Quest0", guid.facedQList.transform), Label("Quest1", guid.facedQList.transform) };
 		guid.DropContainer = Add<DropContainer>("Drops", hud);
 		guid.DropContainer.dropPrefab = Add<DropSprite>("DropSprite", null);
 		guid.DropContainer.dropPrefab.gameObject.AddComponent<UISprite>();

@@ -24,7 +24,11 @@ public class DragRotateBar : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// Puts the bar at the pointer's screen position.
+	/// </summary>
 	public void SetCoord(Vector3 position)
 	{
+		transform.position = position;
 	}
 }

@@ -94,6 +94,7 @@ public class ProgressTests : FarmTest
 		Assert.False(window.visible);
 		Assert.True(Control.enableControl);
 		Assert.Contains("\"level\":3", Saved("player1", "profile"));
+		Assert.Equal("Speed something up with rubies", GUID.instance.facedQList.lines[0].text);
 		host.Execute("tap Snag");
 		Assert.Equal("Snag", Control.currentTarget.name);
 	}
