@@ -81,7 +81,7 @@ public class Player : MonoBehaviour {
 		}
 		// The flag is stored only while the rating prompt is still wanted, so its absence means no
 		// prompt.
-		needLike = !serialized.HasField("needLike");
+		needLike = serialized.HasField("needLike");
 		if (serialized.HasField("version")) {
 			version = (int)serialized.GetField("version", null).n;
 		} else {

@@ -150,6 +150,10 @@ public class ProgressTests : FarmTest
 			Player.instance.doRate();
 			Assert.Contains("OpenURL https://store.example/LinuxPlayer/farm", Logged(() => Run(0.1f)));
 			Assert.False(Player.needLike);
+			// The flag is saved only while the prompt is wanted, so a rated player stays rated after a reload.
+			Player.instance.serializedProfile = Player.Serialize();
+			Player.Unserialize();
+			Assert.False(Player.needLike);
 			Run(6);
 		}
 		finally
