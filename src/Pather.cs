@@ -41,10 +41,11 @@ public class Pather : MonoBehaviour
 		}
 		Vector3 target = Waypoint(next);
 		EntityBase entity = GetComponent<EntityBase>();
-		bool left = target.x < transform.position.x;
-		if (entity != null && target.x != transform.position.x && entity.revert != left)
+		// Like the wild animals, a visitor is mirrored (revert) while it walks to the right.
+		bool right = target.x > transform.position.x;
+		if (entity != null && target.x != transform.position.x && entity.revert != right)
 		{
-			entity.revert = left;
+			entity.revert = right;
 		}
 		float step = speed * Time.deltaTime;
 		bool reached = Vector3.Distance(transform.position, target) <= step;

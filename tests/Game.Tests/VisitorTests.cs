@@ -120,7 +120,7 @@ public class VisitorTests : FarmTest
 		Assert.Equal("apple", bage.needIcon.spriteName);
 		Assert.Equal(1f, bage.needIcon.alpha);
 		Assert.Equal(new Vector3(0.2f, 0.1f, 1), bage.needIcon.transform.localScale);
-		Assert.Equal(0.42f, bage.needBack.transform.localPosition.x);
+		Assert.Equal(0.52f, bage.needBack.transform.localPosition.x);
 		Run(1.4f);
 		Assert.InRange(bage.needIcon.alpha, 0.05f, 0.6f);
 		Assert.InRange(((Color32)bage.needBack.transform.renderer.material.color).a, 10, 160);
@@ -131,8 +131,8 @@ public class VisitorTests : FarmTest
 		PlayerItems.AddItem("apple", 3, null, false, false);
 		Give("Farmer");
 		Run(1);
-		Assert.True(farmer.revert);
-		Assert.Equal(0.52f, bage.needBack.transform.localPosition.x);
+		Assert.False(farmer.revert);
+		Assert.Equal(0.42f, bage.needBack.transform.localPosition.x);
 	}
 
 	[Fact]
