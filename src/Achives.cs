@@ -182,7 +182,7 @@ public class Achives : MonoBehaviour
 
 	public static string Serialize()
 	{
-		return _connected ? "1" : string.Empty;
+		return Connected ? "1" : string.Empty;
 	}
 
 	public static void UnSerialize(string pData)

@@ -170,7 +170,10 @@ public class ProgressTests : FarmTest
 		{
 			Start();
 			PlayerItems.AddItem("stone", 10, null, false, false);
+			Assert.Equal(string.Empty, Achives.Serialize());
 			Achives.Connect();
+			// The profile remembers the sign-in.
+			Assert.Equal("1", Achives.Serialize());
 			PlayerItems.AddItem("stone", 4, null, false, false);
 			PlayerItems.AddItem("apple", 1, null, false, false);
 			PlayerItems.AddItem("stone", 6, null, false, false);
