@@ -154,7 +154,9 @@ public partial class FarmScene : IDisposable
 		GameWindow friendQuests = Add<GameWindow>("FriendQuestWindow", gui);
 		guid.Bank = Add<BankWindow>("BankWindow", gui);
 		guid.Bank.title = Label("BankTitle", guid.Bank.transform);
-		woken.AddRange(new GameObject[] { Add<Store>("StoreWindow", gui).gameObject, Add<Board>("BoardWindow", gui).gameObject, Add<Shop>("ShopWindow", gui).gameObject, Add<QuestWindow>("QuestWindow", gui).gameObject });
+		Store store = Add<Store>("StoreWindow", gui);
+		store.upgradeButton = Add<ButtonClick>("StoreOpenUpgrade", store.transform);
+		woken.AddRange(new GameObject[] { store.gameObject, Add<Board>("BoardWindow", gui).gameObject, Add<Shop>("ShopWindow", gui).gameObject, Add<QuestWindow>("QuestWindow", gui).gameObject });
 		guid.loadNetProfileWindow = Add<GameWindow>("LoadNetProfileWindow", gui);
 		guid.loadNetProfileYes = Add<ButtonClick>("LoadNetProfileYes", guid.loadNetProfileWindow.transform);
 		guid.loadNetProfileNo = Add<ButtonClick>("LoadNetProfileNo", guid.loadNetProfileWindow.transform);
@@ -162,6 +164,12 @@ public partial class FarmScene : IDisposable
 		for (int i = 0; i < guid.hintItems.Length; i++)
 			guid.hintItems[i] = Hint("Need" + i, guid.hintWindow.transform);
 		StoreInc storeInc = Add<StoreInc>("StoreIncWindow", gui);
+		storeInc.capacityLabel = Label("Capacity", storeInc.transform);
+		storeInc.nextCapacityLabel = Label("NextCapacity", storeInc.transform);
+		storeInc.materials = new HintItem[3];
+		for (int i = 0; i < storeInc.materials.Length; i++)
+			storeInc.materials[i] = Hint("Material" + i, storeInc.transform);
+		storeInc.upgradeButton = Add<ButtonClick>("StoreUpgrade", storeInc.transform);
 		guid.facedQList = Add<FacedQuestList>("QuestList", hud);
 		guid.facedQList.lines = new UILabel[] { Label("Quest0", guid.facedQList.transform), Label("Quest1", guid.facedQList.transform) };
 		guid.DropContainer = Add<DropContainer>("Drops", hud);

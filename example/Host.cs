@@ -171,6 +171,7 @@ public class Host
 			if (window is GameWindow || window is MessageWindow || window is LUWindow || window is SeedMenuContainer || window is TaskMenu || window is TimerBar)
 			{
 				IEnumerable<string> labels = window.GetComponentsInChildren<UILabel>().Select(l => l.name + "=\"" + l.text + "\"")
+					.Concat(window.GetComponentsInChildren<HintItem>().Select(item => "item " + item.sprite.spriteName))
 					.Concat(window.GetComponentsInChildren<GardenBedItem>().Select(item => "item " + item.name))
 					.Concat(window.GetComponentsInChildren<LUItem>().Select(item => "item " + item.sprite.spriteName + " " + item.info.text));
 				text.AppendLine("window " + window.name + ": " + string.Join(" ", labels));

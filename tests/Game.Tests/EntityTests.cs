@@ -106,25 +106,36 @@ public class EntityTests : FarmTest
 	}
 
 	[Fact]
-	public void StorageRefusesWhatDoesNotFitAndUpgradesForItsMaterials()
+	public void StorageRefusesWhatDoesNotFitAndUpgradesThroughItsWindows()
 	{
 		Start();
 		EntityStorage storage = EntityStorage.instance;
-		Assert.Equal(new[] { 4, 4, 3 }, storage.needMaterials.Select(m => m.count));
 		Assert.True(storage.canAccommodate("", 95 - PlayerItems.TotalCount));
 		Assert.False(storage.canAccommodate("", 96 - PlayerItems.TotalCount));
 		Assert.True(storage.canAccommodate(new[] { new EntityDropItem("coin") { maxCount = 500 }, new EntityDropItem("wood") { maxCount = 81 } }));
 
-		Assert.False(storage.upGrade());
+		Host host = new Host(System.IO.TextWriter.Null);
+		host.Execute("tap Storage");
+		Run(1);
+		host.Execute("click StoreOpenUpgrade");
+		Assert.False(Store.instance.visible);
+		Assert.Equal("120", StoreInc.instance.nextCapacityLabel.text);
+		Assert.Equal(new[] { "4", "4", "3" }, StoreInc.instance.materials.Select(m => m.reqCount.text));
+		host.Execute("click StoreUpgrade");
 		Assert.Equal(95, storage.capacity);
 		Assert.Equal(4, PlayerItems.itemCount("wood"));
+		Assert.True(GUID.Hint.visible);
+		Assert.Equal("metal", GUID.instance.hintItems[2].sprite.spriteName);
+
 		PlayerItems.AddItem("stone", 4, null, false, false);
 		PlayerItems.AddItem("metal", 3, null, false, false);
-		Assert.True(storage.upGrade());
+		host.Execute("click StoreUpgrade");
 		Assert.Equal(120, storage.capacity);
 		Assert.Equal(2, storage.CurrentLevel);
 		Assert.Equal(0, PlayerItems.itemCount("wood") + PlayerItems.itemCount("stone") + PlayerItems.itemCount("metal"));
 		Assert.Equal(new[] { 6, 6, 5 }, storage.needMaterials.Select(m => m.count));
+		Run(1);
+		Assert.False(StoreInc.instance.visible);
 	}
 
 	[Fact]
