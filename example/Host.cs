@@ -48,15 +48,18 @@ public class Host
 				EngineHost.Step(1f / 30f);
 				break;
 			case "drag":
-				Vector3 from = new Vector3(Number(words[1]), Number(words[2]), 0), to = new Vector3(Number(words[3]), Number(words[4]), 0);
-				EngineHost.MouseDown(from);
-				EngineHost.Run(words.Length > 5 ? Number(words[5]) : 1f / 30f);
-				for (int i = 1; i <= 10; i++)
+				float x;
+				if (!float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x))
 				{
-					EngineHost.MouseMove(from + (to - from) * (i / 10f));
+					// NGUI's press that moves: the widget gets OnPress(true) and OnPress(false) around the pointer's drag.
+					GameObject item = Find(words[1]);
+					item.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+					Drag(item.transform.position, Point(words, 2), words.Length > 4 ? Number(words[4]) : 1f / 30f);
+					item.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 					EngineHost.Step(1f / 30f);
+					break;
 				}
-				EngineHost.MouseUp(to);
+				Drag(Point(words, 1), Point(words, 3), words.Length > 5 ? Number(words[5]) : 1f / 30f);
 				EngineHost.Step(1f / 30f);
 				break;
 			case "click":
@@ -113,6 +116,21 @@ public class Host
 		EngineHost.Run(seconds);
 		EngineHost.MouseUp(point);
 		EngineHost.Step(1f / 30f);
+	}
+
+	/// <summary>
+	/// Presses at from, keeps the button down for the given time, moves it in steps to to, and lets it go there.
+	/// </summary>
+	static void Drag(Vector3 from, Vector3 to, float seconds)
+	{
+		EngineHost.MouseDown(from);
+		EngineHost.Run(seconds);
+		for (int i = 1; i <= 10; i++)
+		{
+			EngineHost.MouseMove(from + (to - from) * (i / 10f));
+			EngineHost.Step(1f / 30f);
+		}
+		EngineHost.MouseUp(to);
 	}
 
 	/// <summary>

@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// An item of the seed menu. Pressed, it becomes Control's active item: the menu's other items hide and it follows
-/// the pointer until the menu closes, sowing sowName into entities of type whoItem in state useInState, or
-/// harvesting those whose icon matches. An item tied to one object (myItem, a factory or wild dock) is used when
-/// it is let go: leaving the menu starts its job.
+/// the pointer while it is held, sowing sowName into entities of type whoItem in state useInState, or harvesting
+/// those whose icon matches. Let go, it leaves the menu: an item tied to one object (myItem, a factory or wild dock)
+/// starts its job there, any other closes the menus and clears the target.
 /// </summary>
 public class GardenBedItem : MonoBehaviour
 {
@@ -18,7 +18,7 @@ public class GardenBedItem : MonoBehaviour
 	{
 		if (!pressed)
 		{
-			if (myItem != null && Control.instance.activeItem == this)
+			if (Control.instance.activeItem == this)
 			{
 				Control.instance.leaveMenu();
 				Hide();

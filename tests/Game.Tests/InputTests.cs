@@ -88,20 +88,19 @@ public class InputTests : FarmTest
 		Run(62);
 		Tap("AppleTree");
 		Run(0.5f);
-		Do("press basket");
-		Assert.Equal("basket", Control.instance.activeItem.name);
 		EntityFruit apple = (EntityFruit)Control.currentTargetEntity;
-		Do("hover " + At(apple.transform.position));
+		// Let go after the drag, the item leaves the menu: everything closes and the target is cleared.
+		Do("drag basket " + At(apple.transform.position));
 		Assert.InRange(PlayerItems.itemCount("apple"), 1, 2);
 		Assert.Equal(122, Player.instance.experience);
-		Tap(At(new Vector3(0, 0, 0)));
 		Assert.False(Control.instance.activeItem);
+		Assert.False(GUID.SeedMenu.gameObject.activeSelf);
+		Assert.Null(Control.currentTarget);
 
 		Tap("Bed");
 		Run(0.5f);
 		Assert.Single(GUID.SeedMenu.GetComponentsInChildren<GardenBedItem>());
-		Do("press corn");
-		Do("hover Bed");
+		Do("drag corn " + At("Bed"));
 		Assert.Equal("corn", PlayerEntities.getEnteties("Bed")[0].currentState.name);
 	}
 
@@ -165,7 +164,7 @@ public class InputTests : FarmTest
 	}
 
 	[Fact]
-	public void LeavingTheMenuStartsAFactoryJobOrClosesEverything()
+	public void LettingGoOfAFactorysItemStartsItsJob()
 	{
 		Start();
 		Tap("Mill");
@@ -176,13 +175,6 @@ public class InputTests : FarmTest
 		Assert.False(Control.instance.activeItem);
 		Assert.Equal("popcorn", Control.currentTargetEntity.currentState.name);
 		Assert.Equal("Mill: popcorn", Control.instance.taskMenu.label.text);
-
-		Tap("Stone");
-		Tap("Stone");
-		Assert.True(GUID.SeedMenu.gameObject.activeSelf);
-		Control.instance.leaveMenu();
-		Assert.False(GUID.SeedMenu.gameObject.activeSelf);
-		Assert.Null(Control.currentTarget);
 	}
 
 	[Fact]

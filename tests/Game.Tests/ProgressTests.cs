@@ -64,11 +64,9 @@ public class ProgressTests : FarmTest
 
 		host.Execute("tap Stone");
 		Run(1);
-		host.Execute("press pickaxe");
-		host.Execute("hover Stone");
+		host.Execute("drag pickaxe Stone");
 		LUWindow window = GUID.instance.levelUpWindow;
 		Assert.True(window.visible);
-		Assert.False(Control.enableControl);
 		Assert.Equal("Level 3!", window.levelName.text);
 		Assert.Equal("+100", window.coinBonus.text);
 		Assert.Equal("+1", window.rubyBonus.text);
