@@ -4,7 +4,8 @@ public partial class FarmScene
 {
 	/// <summary>
 	/// The parts the scene holds where the game would: the HUD anchor, the backdrop, the hint window, the wharf's
-	/// window with its speed-up button and the walking character on the farm (sound is on the camera).
+	/// window with its time, price and speed-up button, its reward window and the walking character on the farm
+	/// (sound is on the camera).
 	/// </summary>
 	partial void BuildParts()
 	{
@@ -14,9 +15,12 @@ public partial class FarmScene
 		guid.hintWindow.gameObject.AddComponent<HintTween>();
 
 		guid.wharfWindow = Add<WharfWindow>("WharfWindow", gui);
+		guid.wharfWindow.timeLabel = Label("WharfTimeLeft", guid.wharfWindow.transform);
+		guid.wharfWindow.priceLabel = Label("WharfPrice", guid.wharfWindow.transform);
 		Add<SpeedUpClick>("WharfSpeedUp", guid.wharfWindow.transform);
 		woken.Add(guid.wharfWindow.gameObject);
-		GameObject.Find("Wharf").GetComponent<EntityWharf>().WhoAmI = EntityTypes.BUILDING;
+		guid.wharfRewardWindow = Add<GameWindow>("WharfRewardWindow", gui);
+		hidden.Add(guid.wharfRewardWindow.gameObject);
 
 		CharacterControl walker = Add<CharacterControl>("Character", world);
 		walker.transform.position = new Vector3(9, 0, 9);

@@ -4,15 +4,19 @@ public partial class FarmScene
 {
 	/// <summary>
 	/// The visitors, each walking in from the edge of the farm along its path, the wharf the tourist hands its task
-	/// to, the quest window's contents and the last-seed question.
+	/// to (a four-hour task that pays coins and experience), the quest window's contents and the last-seed question.
 	/// </summary>
 	partial void BuildVisitors()
 	{
 		Visitor<EntityMOB>("Farmer", new Vector3(-5, 0, 12), new Vector3(1, 0, 12));
 		Visitor<EntityTourist>("Tourist", new Vector3(10, 0, -5), new Vector3(9, 0, 1));
-		EntityWharf wharf = Entity<EntityWharf>("Wharf", world, State("wharf", PlaintState.NONE, "wharf"), State("task", PlaintState.NONE, "wharf_task"));
+		EntityWharf wharf = Entity<EntityWharf>("Wharf", prefabRoot, State("wharf", PlaintState.NONE, "wharf"), State("task", PlaintState.NONE, "wharf_task"));
+		wharf.WhoAmI = EntityTypes.BUILDING;
 		wharf.states[0].nextState = "task";
-		wharf.transform.position = new Vector3(13, 0, -1);
+		wharf.states[1].nextState = "wharf";
+		wharf.states[1].timer = 14400;
+		wharf.states[1].dropItems = new EntityDropItem[] { Drop("coin", 30, 41), Drop("experience", 10, 13) };
+		prefabs.Add(wharf.gameObject);
 
 		QuestWindow quest = GameObject.Find("QuestWindow").GetComponent<QuestWindow>();
 		quest.item = Hint("QuestItem", quest.transform);

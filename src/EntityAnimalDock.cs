@@ -125,45 +125,6 @@ public class EntityAnimalDock : EntityBase
 		}
 	}
 
-	public override void LoadParameters(JSONObject data)
-	{
-		if (data.HasField("ID"))
-		{
-			ID = (int)data.GetField("ID").n;
-		}
-		if (data.HasField("X"))
-		{
-			transform.position = new Vector3(data.GetField("X").n, transform.position.y, data.GetField("Z").n);
-		}
-		if (data.HasField("s"))
-		{
-			currentState = GetStateByName(data.GetField("s").str);
-		}
-		if (data.HasField("t"))
-		{
-			currentTimer = long.Parse(data.GetField("t").str);
-		}
-		AttachToParent();
-	}
-
-	public override JSONObject Serialize()
-	{
-		JSONObject data = new JSONObject(JSONObject.Type.OBJECT);
-		data.AddField("X", transform.position.x);
-		data.AddField("Z", transform.position.z);
-		data.AddField("asset", gameObject.name);
-		data.AddField("ID", ID);
-		if (currentState != null)
-		{
-			data.AddField("s", currentState.name);
-		}
-		if (currentTimer > 0)
-		{
-			data.AddField("t", currentTimer.ToString());
-		}
-		return data;
-	}
-
 	public override void OnClick()
 	{
 		Control.instance.ChangeCurrentTarget(gameObject);

@@ -215,11 +215,51 @@ public abstract class EntityBase : MonoBehaviour
 
 	public abstract void AfterWake();
 	public abstract void ChangeState(string stateName);
-	public abstract void LoadParameters(JSONObject data);
 	public abstract void lounch(bool forcibly = false);
-	public abstract JSONObject Serialize();
 
 	// What an entity that does not act on its own does; the farm's kinds override what they do differently.
+
+	/// <summary>
+	/// Takes the position, ID, state ("s") and the state's end time ("t") that Serialize saves.
+	/// </summary>
+	public virtual void LoadParameters(JSONObject data)
+	{
+		if (data.HasField("ID"))
+		{
+			ID = (int)data.GetField("ID").n;
+		}
+		if (data.HasField("X"))
+		{
+			transform.position = new Vector3(data.GetField("X").n, transform.position.y, data.GetField("Z").n);
+		}
+		if (data.HasField("s"))
+		{
+			currentState = GetStateByName(data.GetField("s").str);
+		}
+		if (data.HasField("t"))
+		{
+			currentTimer = long.Parse(data.GetField("t").str);
+		}
+		AttachToParent();
+	}
+
+	public virtual JSONObject Serialize()
+	{
+		JSONObject data = new JSONObject(JSONObject.Type.OBJECT);
+		data.AddField("X", transform.position.x);
+		data.AddField("Z", transform.position.z);
+		data.AddField("asset", gameObject.name);
+		data.AddField("ID", ID);
+		if (currentState != null)
+		{
+			data.AddField("s", currentState.name);
+		}
+		if (currentTimer > 0)
+		{
+			data.AddField("t", currentTimer.ToString());
+		}
+		return data;
+	}
 
 	public virtual PlaintState ActionState()
 	{

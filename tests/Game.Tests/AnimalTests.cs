@@ -205,13 +205,6 @@ public class AnimalTests : FarmTest
 		Assert.Equal(3, PlayerItems.itemCount("ruby"));
 		Assert.Equal("rest", hive.animals[0].currentState.name);
 
-		// Without a timer bar the button boosts what the wharf window holds.
-		scene.control.closeAllInterfaces();
-		EntityFruit fruit = All<EntityFruit>().First(f => f.ActionState() == PlaintState.GROW);
-		new GameObject("Wharf").AddComponent<WharfWindow>().entity = fruit;
-		new GameObject("WharfSpeedUp").AddComponent<SpeedUpClick>().SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		Run(2);
-		Assert.Equal(PlaintState.READY, fruit.ActionState());
 	}
 
 	[Fact]

@@ -180,7 +180,7 @@ public class EntityTests : FarmTest
 		new Host(System.IO.TextWriter.Null).Execute("home");
 		Run(2);
 		int[] ids = All<EntityBase>().Select(e => e.ID).Where(id => id != 0 && id < 1003).ToArray();
-		Assert.Equal(new[] { 2, 4, 5, 6, 7, 8, 10, 1001 }, ids.OrderBy(id => id));
+		Assert.Equal(new[] { 2, 4, 5, 6, 7, 8, 10, 11, 1001 }, ids.OrderBy(id => id));
 		Assert.Equal(3, All<EntityFruit>().Length);
 		Assert.Equal(1, All<EntityTree>().Single(t => t.name == "AppleTree").currentState.droppedCount);
 	}

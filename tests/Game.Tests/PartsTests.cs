@@ -120,7 +120,7 @@ public class PartsTests : FarmTest
 	}
 
 	[Fact]
-	public void SpeedUpReachesTheTimerBarFirstAndTheWharfWindowSecond()
+	public void SpeedUpReachesTheTimerBarFirstAndTheWharfWindowSecondWhichFinishesTheTaskForRubies()
 	{
 		Start();
 		Run(0.5f);
@@ -134,14 +134,25 @@ public class PartsTests : FarmTest
 		Assert.Equal(-1, apples[0].currentTimer);
 		Assert.True(apples[1].currentTimer > 0);
 
+		// The wharf's four-hour task costs 8 rubies: with 7 the hint shows, then the bank, and nothing is taken.
 		Control.instance.closeAllInterfaces();
+		EntityWharf.instance.MakeTask(null);
 		host.Execute("tap Wharf");
 		Run(1);
-		Assert.True(GUID.instance.wharfWindow.visible);
-		Assert.Equal("Wharf", GUID.instance.wharfWindow.entity.name);
-		GUID.instance.wharfWindow.entity = apples[1];
+		Assert.StartsWith("3:59:5", GUID.instance.wharfWindow.timeLabel.text);
+		Assert.Equal("8", GUID.instance.wharfWindow.priceLabel.text);
 		host.Execute("press WharfSpeedUp");
-		Run(1);
-		Assert.Equal(-1, apples[1].currentTimer);
+		Assert.True(GUID.Hint.visible);
+		Run(1.5f);
+		Assert.True(GUID.instance.Bank.visible);
+		Assert.Equal(7, PlayerItems.itemCount("ruby"));
+		Assert.Equal("task", EntityWharf.instance.currentState.name);
+
+		PlayerItems.AddItem("ruby", 2, null, false, false);
+		host.Execute("press WharfSpeedUp");
+		Assert.Equal(1, PlayerItems.itemCount("ruby"));
+		Assert.Equal("wharf", EntityWharf.instance.currentState.name);
+		Assert.InRange(PlayerItems.itemCount("coin"), 280, 290);
+		Assert.True(GUID.instance.wharfRewardWindow.visible);
 	}
 }

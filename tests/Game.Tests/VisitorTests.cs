@@ -81,6 +81,32 @@ public class VisitorTests : FarmTest
 	}
 
 	[Fact]
+	public void WharfTaskSurvivesARestartAndPaysWhenItsTimerEnds()
+	{
+		Start();
+		EntityWharf.instance.MakeTask(null);
+		long end = EntityWharf.instance.currentTimer;
+		Assert.Equal(Clocks.time + 14400, end);
+		Profile.instance.saveNow(true, false, "test");
+		Run(0.1f);
+		scene.Dispose();
+		Start();
+		EntityWharf wharf = Assert.Single(All<EntityWharf>());
+		Assert.Same(wharf, EntityWharf.instance);
+		Assert.Equal("task", wharf.currentState.name);
+		Assert.Equal(end, wharf.currentTimer);
+
+		wharf.currentTimer = Clocks.time + 2;
+		Run(1);
+		Assert.Equal(250, PlayerItems.itemCount("coin"));
+		Run(1.5f);
+		Assert.Equal("wharf", wharf.currentState.name);
+		Assert.InRange(PlayerItems.itemCount("coin"), 280, 290);
+		Assert.InRange(Player.instance.experience, 130, 132);
+		Assert.True(GUID.instance.wharfRewardWindow.visible);
+	}
+
+	[Fact]
 	public void RegistryKeepsAWaitingMobAndTheQuestSettingsAcrossARestart()
 	{
 		File.WriteAllText(Path.Combine(folder, "player1", "user_quests.txt"), "{\"chance\":0.5,\"reward\":\"axe,dynamite\"}");
