@@ -185,6 +185,7 @@ public partial class FarmScene : IDisposable
 		bar.FillMaxWitdh = 420;
 		DragButton friendsButton = Add<DragButton>("DragButton", hud);
 		friendsButton.icon = Add<UISprite>("Icon", friendsButton.transform);
+		friendsButton.icon.spriteName = "but_ico_friends";
 		Add<DragRotateBar>("DragRotateBar", hud);
 
 		preloader loader = Add<preloader>("Preloader", gui);

@@ -168,7 +168,7 @@ public class Host
 		text.AppendLine("music " + (SoundControl.instance.audio.isPlaying ? "on" : "off") + ", sounds " + (SoundControl.instance.enableSounds ? "on" : "off"));
 		PlayerItems items = PlayerItems.instance;
 		text.AppendLine("items: " + string.Join(", ", items.itemsKeys().Select(k => k + " " + PlayerItems.itemCount(k))));
-		text.AppendLine("hud: coins " + GUID.instance.coinLabel.text + ", rubies " + GUID.instance.rubyLabel.text + ", experience " + ExpBar.instance.expLabel.text + ", level " + ExpBar.instance.levelLabel.text);
+		text.AppendLine("hud: coins " + GUID.instance.coinLabel.text + ", rubies " + GUID.instance.rubyLabel.text + ", experience " + ExpBar.instance.expLabel.text + ", level " + ExpBar.instance.levelLabel.text + ", friends button " + DragButton.instance.icon.spriteName);
 		List<EntityBase> entities = UnityEngine.Object.FindObjectsOfType<EntityBase>().OrderBy(e => e.ID).ToList();
 		foreach (EntityBase e in entities)
 		{
@@ -192,7 +192,8 @@ public class Host
 					.Concat(window.GetComponentsInChildren<HintItem>().Select(item => "item " + item.sprite.spriteName))
 					.Concat(window.GetComponentsInChildren<GardenBedItem>().Select(item => "item " + item.name))
 					.Concat(window.GetComponentsInChildren<LUItem>().Select(item => "item " + item.sprite.spriteName + " " + item.info.text));
-				text.AppendLine("window " + window.name + ": " + string.Join(" ", labels));
+				UIWidget widget = window.GetComponentInChildren<UIWidget>();
+				text.AppendLine("window " + window.name + ": " + string.Join(" ", labels) + (widget != null ? string.Format(CultureInfo.InvariantCulture, " (alpha {0:0.##})", widget.alpha) : string.Empty));
 			}
 		}
 		return text.ToString();

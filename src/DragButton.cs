@@ -1,16 +1,20 @@
 using UnityEngine;
 
 /// <summary>
-/// The friends button of the HUD; on a friend's farm it shows the home icon (init) and takes the player home.
+/// The friends button of the HUD; on a friend's farm it shows the home icon (init) and takes the player home, where
+/// it gets back friendsIcon, the icon the scene gave it.
 /// </summary>
 public class DragButton : MonoBehaviour
 {
 	public static DragButton instance;
 	public UISprite icon;
+	[System.NonSerialized]
+	public string friendsIcon;
 
 	void Awake()
 	{
 		instance = this;
+		friendsIcon = icon.spriteName;
 	}
 
 	public void init(string spriteName)

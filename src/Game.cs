@@ -23,12 +23,15 @@ public class Game : MonoBehaviour
 
 	/// <summary>
 	/// Runs when a farm has finished loading: starts every entity the load put in the scene. The help icons of
-	/// entities are for visitors, so the own farm hides them.
+	/// entities are for visitors, so the own farm hides them, and the HUD's friends button has its own icon there.
 	/// </summary>
 	public static void DoGameLoaded()
 	{
 		if (Profile.MyFarm)
+		{
 			Entities.disableAllClickers();
+			DragButton.instance.init(DragButton.instance.friendsIcon);
+		}
 		foreach (EntityBase entity in Entities.allEnteties)
 		{
 			if (entity)

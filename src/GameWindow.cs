@@ -3,7 +3,9 @@ using UnityEngine;
 /// <summary>
 /// A window shown and hidden through <see cref="visible"/>, as MessageWindow is: its ShowHideTweener (when
 /// attached) animates it, and OnHide (sent by the tweener, or called directly) deactivates it and turns input back
-/// on. Input stays on while it is open, so a tap outside closes it (Control.anyWindowOpened).
+/// on where it is off (Control.Enable keeps it off while another window is open); input that is on stays on.
+/// Showing a window that is already open leaves its tween alone. Input stays on while it is open, so a tap outside
+/// closes it (Control.anyWindowOpened).
 /// </summary>
 public class GameWindow : MonoBehaviour
 {
@@ -18,6 +20,8 @@ public class GameWindow : MonoBehaviour
 			ShowHideTweener tw = GetComponent<ShowHideTweener>();
 			if (value)
 			{
+				if (gameObject.activeSelf)
+					return;
 				gameObject.SetActive(true);
 				if (tw)
 					tw.Show();
@@ -35,7 +39,7 @@ public class GameWindow : MonoBehaviour
 	void OnHide()
 	{
 		gameObject.SetActive(false);
-		if (Control.instance != null)
+		if (Control.instance != null && !Control.enableControl)
 			Control.Enable();
 	}
 }

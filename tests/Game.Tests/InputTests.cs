@@ -178,6 +178,22 @@ public class InputTests : FarmTest
 	}
 
 	[Fact]
+	public void AWindowFadingOutOverAnOpenMenuLeavesTapsWorking()
+	{
+		Start();
+		Run(3.5f);
+		Tap("Tourist");
+		Do("click QuestGive");
+		Assert.True(GUID.Hint.visible);
+		Tap("Stone");
+		Assert.False(GUID.Hint.visible);
+		Assert.True(Control.enableControl);
+		Tap(At(new Vector3(0, 0, 0)));
+		Tap("Storage");
+		Assert.True(Store.instance.visible);
+	}
+
+	[Fact]
 	public void EscapeClosesWindowsOrSavesAndQuits()
 	{
 		Start();
