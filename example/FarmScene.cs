@@ -42,12 +42,16 @@ public partial class FarmScene : IDisposable
 	}
 
 	/// <summary>
-	/// Runs frames until a farm has finished loading (or 10 s of game time have passed).
+	/// Runs frames until a farm has finished loading (or 10 s of game time have passed), then the two frames in
+	/// which the game's start asks the server for a profile tied to this device, as a player sees the farm only
+	/// after them.
 	/// </summary>
 	public void WaitLoaded()
 	{
 		for (int i = 0; i < 300 && !Profile.Loaded; i++)
 			EngineHost.Step(1f / 30f);
+		EngineHost.Step(1f / 30f);
+		EngineHost.Step(1f / 30f);
 	}
 
 	public void Dispose()
@@ -144,7 +148,13 @@ public partial class FarmScene : IDisposable
 		guid.hintWindow = Add<GameWindow>("HintWindow", gui);
 		guid.messageWindow = MessageWindow();
 		guid.bonusWindow = Add<DailyBonusWindow>("DailyBonusWindow", gui);
-		guid.friendsMenu = Add<GameWindow>("FriendsMenu", gui);
+		guid.friendsMenu = Add<FriendsMenu>("FriendsMenu", gui);
+		guid.friendsMenu.buttons = new ButtonClick[3];
+		for (int i = 0; i < guid.friendsMenu.buttons.Length; i++)
+		{
+			guid.friendsMenu.buttons[i] = Add<ButtonClick>("Friend" + i, guid.friendsMenu.transform);
+			guid.friendsMenu.buttons[i].label = Label("Name", guid.friendsMenu.buttons[i].transform);
+		}
 		guid.buyTerrWND = Add<GameWindow>("TerrainWindow", gui);
 		guid.terrainLabel = Label("Territory", guid.buyTerrWND.transform);
 		guid.repairWindow = Add<GameWindow>("RepairWindow", gui);

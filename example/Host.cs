@@ -83,16 +83,6 @@ public class Host
 					go.SendMessage("OnApplicationPause", words[0] == "pause", SendMessageOptions.DontRequireReceiver);
 				EngineHost.Step(1f / 30f);
 				break;
-			case "visit":
-				Friend friend;
-				if (!Friends.instance.friends.TryGetValue(words[1], out friend))
-				{
-					friend = new Friend();
-					friend.FBid = words[1];
-				}
-				NetworkProfile.Load(friend);
-				EngineHost.Step(1f / 30f);
-				break;
 			case "home":
 				return Execute("click DragButton");
 			case "show":

@@ -27,7 +27,8 @@ public class GUID : MonoBehaviour
 	public UIFilledSprite BgFill;
 	public DropContainer DropContainer;
 	public FacedQuestList facedQList;
-	public GameWindow buyTerrWND, repairWindow, friendsMenu, friendsWindow, storyWind, rateWnd, casinoWindow, wharfRewardWindow, presents;
+	public FriendsMenu friendsMenu;
+	public GameWindow buyTerrWND, repairWindow, friendsWindow, storyWind, rateWnd, casinoWindow, wharfRewardWindow, presents;
 	public GameWindow loadNetProfileWindow;
 	public ButtonClick loadNetProfileYes, loadNetProfileNo;
 	public GameWindow lastSeedWindow;

@@ -140,7 +140,8 @@ public class AnimalTests : FarmTest
 
 		// The docks are saved with the time left, which their animals take again.
 		long beeEnd = bee.currentTimer;
-		Do("visit friend1");
+		Do("click DragButton");
+		Do("click Friend0");
 		Run(2);
 		Do("home");
 		Run(2);

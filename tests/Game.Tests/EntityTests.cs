@@ -175,9 +175,11 @@ public class EntityTests : FarmTest
 		Run(62);
 		All<EntityFruit>()[0].IsReadyForDrop();
 		All<EntityFruit>()[0].harvest();
-		new Host(System.IO.TextWriter.Null).Execute("visit friend1");
+		Host host = new Host(System.IO.TextWriter.Null);
+		host.Execute("click DragButton");
+		host.Execute("click Friend0");
 		Run(2);
-		new Host(System.IO.TextWriter.Null).Execute("home");
+		host.Execute("home");
 		Run(2);
 		int[] ids = All<EntityBase>().Select(e => e.ID).Where(id => id != 0 && id < 1003).ToArray();
 		Assert.Equal(new[] { 2, 4, 5, 6, 7, 8, 10, 11, 1001 }, ids.OrderBy(id => id));

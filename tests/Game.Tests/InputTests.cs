@@ -213,7 +213,8 @@ public class InputTests : FarmTest
 	{
 		Start();
 		Assert.False(GameObject.Find("AppleTree").GetComponent<EntityTree>().clickMe.gameObject.activeSelf);
-		Do("visit friend1");
+		Do("click DragButton");
+		Do("click Friend0");
 		Run(2);
 		Assert.False(Profile.MyFarm);
 		GameObject chest = GameObject.Find("Chest");

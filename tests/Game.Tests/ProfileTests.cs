@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using Object = UnityEngine.Object;
 using System.IO.Compression;
@@ -105,12 +106,27 @@ public class ProfileTests : FarmTest
 	}
 
 	[Fact]
-	public void VisitShowsTheFriendsFarmAndHomeBringsTheOwnBack()
+	public void FriendsMenuVisitsAFriendsFarmAndHomeBringsTheOwnBack()
 	{
+		File.WriteAllText(Path.Combine(folder, "player1", "user_Friends.txt"), "[\"ghost\",\"friend1\"]");
 		Start();
 		PlayerItems.AddItem("coin", 1, null, false, false);
 		Host host = new Host(TextWriter.Null);
-		host.Execute("visit friend1");
+		host.Execute("click DragButton");
+		Assert.Equal(new[] { "ghost", "friend1" }, GUID.instance.friendsMenu.GetComponentsInChildren<ButtonClick>().Select(b => b.label.text));
+		// A friend with no profile on the server: the message, and the own farm stays.
+		host.Execute("click Friend0");
+		Run(2f);
+		Assert.False(GUID.instance.friendsMenu.visible);
+		Assert.Equal("No connection to the game server. Please try again later.", GUID.instance.messageWindow.message.text);
+		host.Execute("click CloseButton");
+		Run(2f);
+
+		// The failed load leaves the farm marked as not the own one, so the button first takes the player home.
+		host.Execute("home");
+		Run(2f);
+		host.Execute("click DragButton");
+		host.Execute("click Friend1");
 		Assert.Contains("\"count\":251", Saved("player1", "items"));
 		Run(2f);
 		Assert.False(Profile.MyFarm);
