@@ -44,7 +44,8 @@ public partial class FarmScene
 		Add<ButtonClick>("BuyRubies", guid.Bank.transform).clickAction = delegate { guid.Bank.buy("rubies_10"); };
 		Add<ButtonClick>("BuyCoins", guid.Bank.transform).clickAction = delegate { guid.Bank.buy("coins_500"); };
 
-		game.AddComponent<Achives>().settings = Resources.Load<TextAsset>("achievements");
+		// Under the HUD, which the game turns on once the profile has loaded: Achives starts after the saved sign-in.
+		Add<Achives>("Achievements", hud).settings = Resources.Load<TextAsset>("achievements");
 		EngineHost.AddAchievement("ach_stone", 10);
 		EngineHost.AddAchievement("ach_apple", 20);
 		EngineHost.AddAchievement("ach_orchard", 1);

@@ -14,6 +14,8 @@ public static class Program
 		string folder = Path.Combine(Path.GetTempPath(), "farm-example-profiles");
 		if (!Directory.Exists(folder))
 			FarmScene.Copy(Path.Combine(AppContext.BaseDirectory, "profiles"), folder);
+		// The player at this machine who asks to sign in is signed in (tests keep the signed-out default).
+		EngineHost.SignInAllowed = true;
 		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
 		using (FarmScene scene = FarmScene.Start(folder))
 		{

@@ -36,12 +36,11 @@ public class WrapperBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A profile saved while connected signs in again.
+	/// The saved flag needs no step here: the network is the sign-in that Achives takes up again at start when the
+	/// profile was saved signed in ("ac"), and signing in here first would keep Achives from loading its list.
 	/// </summary>
 	public void unSerialize()
 	{
-		if (!string.IsNullOrEmpty(serializedData) && !connectionValid())
-			Social.localUser.Authenticate(null);
 	}
 
 	public static string Serialize()

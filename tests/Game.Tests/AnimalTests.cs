@@ -13,11 +13,20 @@ public class AnimalTests : FarmTest
 		host.Execute(command);
 	}
 
+	/// <summary>
+	/// Adds the records to the saved entities, each in place of a saved one with its ID.
+	/// </summary>
 	void AddToProfile(params string[] records)
 	{
 		string path = Path.Combine(folder, "player1", "user_entities.txt");
-		string text = File.ReadAllText(path).TrimEnd();
-		File.WriteAllText(path, text.Substring(0, text.Length - 1) + "," + string.Join(",", records) + "]");
+		JSONObject saved = new JSONObject(File.ReadAllText(path));
+		foreach (string record in records)
+		{
+			JSONObject added = new JSONObject(record);
+			saved.list.RemoveAll(e => e.HasField("ID") && e.GetField("ID").n == added.GetField("ID").n);
+			saved.Add(added);
+		}
+		File.WriteAllText(path, saved.print());
 	}
 
 	static EntityAnimalDock Dock(string name)
@@ -79,7 +88,7 @@ public class AnimalTests : FarmTest
 	[Fact]
 	public void AnimalsSpeedUpFruitReviveATreeAndClearASnagThenGoHome()
 	{
-		AddToProfile("{\"asset\":\"AppleTree\",\"ID\":1005,\"X\":4,\"Z\":12,\"s\":\"dead\"}", "{\"asset\":\"Stable\",\"ID\":1003,\"X\":6,\"Z\":10}", "{\"asset\":\"Lodge\",\"ID\":1004,\"X\":14,\"Z\":3}");
+		AddToProfile("{\"asset\":\"AppleTree\",\"ID\":1005,\"X\":4,\"Z\":12,\"s\":\"dead\"}");
 		Start();
 		Run(1);
 		EntityAnimalDock hive = Dock("Hive"), lodge = Dock("Lodge");
@@ -227,7 +236,6 @@ public class AnimalTests : FarmTest
 	[Fact]
 	public void OnlyAGrowingDockGivesAnAnimalAndOnlyTargetsOfItsKindThatAcceptItsActionAreHighlighted()
 	{
-		AddToProfile("{\"asset\":\"Stable\",\"ID\":1003,\"X\":6,\"Z\":10}");
 		Start();
 		Run(1);
 		EntityAnimalDock hive = Dock("Hive"), stable = Dock("Stable");

@@ -191,6 +191,16 @@ public class ProgressTests : FarmTest
 			Run(1.1f);
 			Assert.True(Completed("ach_orchard"));
 			Run(5);
+
+			// Saved, the sign-in is taken up again at the next start, once the profile has loaded.
+			Profile.instance.saveNow(true, false, "test");
+			Run(0.1f);
+			scene.Dispose();
+			Start();
+			Assert.True(Social.localUser.authenticated);
+			PlayerItems.AddItem("apple", 2, null, false, false);
+			Run(1.1f);
+			Assert.Contains("ach_apple 2/20", Logged(Achives.showAchives));
 		}
 		finally
 		{
