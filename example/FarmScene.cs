@@ -62,16 +62,6 @@ public partial class FarmScene : IDisposable
 	public void Build(string folder, string playerId)
 	{
 		EngineHost.Reset();
-		// A new scene starts as a new run of the game would: nothing loaded yet.
-		Profile.Loaded = false;
-		NetworkProfile.Loading = false;
-		Game.ErrorWhileLoading = false;
-		Control.GUIClick = false;
-		Control.currentTarget = null;
-		Control.currentTargetEntity = null;
-		ControlMoveTarget.enable = false;
-		HiddenObjectProcessor.hintCount = 0;
-		HiddenObjectProcessor.timeStatus = 0;
 		server = new GameServer(folder);
 		Profile.Server = server.Start();
 		Profile.ServerURL = "/profile";
@@ -433,16 +423,6 @@ public partial class FarmScene : IDisposable
 		if (parent != null)
 			go.transform.parent = parent;
 		return typeof(T) == typeof(Transform) ? go.transform as T : go.AddComponent<T>();
-	}
-
-	/// <summary>
-	/// A fresh copy of a profiles folder in a new temporary directory.
-	/// </summary>
-	public static string CopyProfiles(string source)
-	{
-		string target = Path.Combine(Path.GetTempPath(), "farm-profiles-" + Guid.NewGuid().ToString("N"));
-		Copy(source, target);
-		return target;
 	}
 
 	public static void Copy(string source, string target)

@@ -42,7 +42,7 @@ public class Chestprocessor : MonoBehaviour
 
 	public static bool windowVisible()
 	{
-		return instance != null && instance.window.visible;
+		return instance.window.visible;
 	}
 
 	public static void hideWindow()

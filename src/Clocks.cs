@@ -2,12 +2,17 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The game clock in Unix seconds: the wall clock read once, at the first use, plus the game time run since then,
-/// so timers move with the frames the host runs.
+/// The game clock in Unix seconds: the wall clock read as the game starts (Begin, called by Game), plus the game
+/// time run since then, so timers move with the frames the host runs.
 /// </summary>
 public class Clocks
 {
-	static readonly long start = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - (long)Time.time;
+	static long start;
+
+	public static void Begin()
+	{
+		start = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds - (long)Time.time;
+	}
 
 	public static long time
 	{

@@ -68,7 +68,7 @@ public class EntityCar : EntityBase
 		}
 		if (myWay == null)
 			return;
-		float part = Math.Clamp(1f - (currentTimer - Clocks.time) / (float)currentState.timer, 0f, 1f);
+		float part = Mathf.Clamp(1f - (currentTimer - Clocks.time) / (float)currentState.timer, 0f, 1f);
 		Vector3 from = carState == carsState.go ? home : myWay.transform.position;
 		Vector3 to = carState == carsState.go ? myWay.transform.position : home;
 		transform.position = from + (to - from) * part;

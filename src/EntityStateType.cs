@@ -67,7 +67,7 @@ public class EntityStateType
 		if (data.HasField("drop"))
 		{
 			List<EntityDropItem> drops = new List<EntityDropItem>();
-			foreach (string part in data.GetField("drop").str.Split(',', StringSplitOptions.RemoveEmptyEntries))
+			foreach (string part in data.GetField("drop").str.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				string[] v = part.Split(':');
 				drops.Add(new EntityDropItem(v[0]) { chance = int.Parse(v[1]), minCount = int.Parse(v[2]), maxCount = int.Parse(v[3]) });

@@ -26,7 +26,7 @@ public class Friends : MonoBehaviour
 
 	public static bool questWindowVisible()
 	{
-		return instance != null && instance.questWindow.visible;
+		return instance.questWindow.visible;
 	}
 
 	public void hideQuestWindow()

@@ -59,27 +59,23 @@ public class GUID : MonoBehaviour
 
 	static void Toggle(GameWindow window, bool show)
 	{
-		if (window != null)
-			window.visible = show;
+		window.visible = show;
 	}
 
 	public void message(string title, string text, string p3 = "", string p4 = "")
 	{
-		if (messageWindow == null)
-			return;
 		messageWindow.init(title, text, string.IsNullOrEmpty(p3) ? "CLOSE" : p3);
 		messageWindow.visible = true;
 	}
 
 	public void showLevelUp()
 	{
-		if (levelUpWindow != null)
-			levelUpWindow.visible = true;
+		levelUpWindow.visible = true;
 	}
 
 	public void hideLevelUp()
 	{
-		if (levelUpWindow != null && levelUpWindow.visible)
+		if (levelUpWindow.visible)
 			levelUpWindow.visible = false;
 	}
 
@@ -117,8 +113,7 @@ public class GUID : MonoBehaviour
 
 	public void showMobQuest(EntityBase entity)
 	{
-		if (QuestWindow.instance != null)
-			QuestWindow.instance.show(entity);
+		QuestWindow.instance.show(entity);
 	}
 
 	public void hideMobQuest()

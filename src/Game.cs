@@ -2,14 +2,19 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The start of the game: reads the tables, applies the sound settings and loads the player's farm, then looks
-/// once for a profile tied to this device.
+/// The start of the game: takes the wall clock, reads the tables, applies the sound settings and loads the
+/// player's farm, then looks once for a profile tied to this device.
 /// </summary>
 public class Game : MonoBehaviour
 {
 	public static bool ErrorWhileLoading;
 	public static int freeSpeedUpTime;
 	public static string gameName = string.Empty;
+
+	void Awake()
+	{
+		Clocks.Begin();
+	}
 
 	IEnumerator Start()
 	{

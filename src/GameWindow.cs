@@ -39,7 +39,7 @@ public class GameWindow : MonoBehaviour
 	void OnHide()
 	{
 		gameObject.SetActive(false);
-		if (Control.instance != null && !Control.enableControl)
+		if (!Control.enableControl)
 			Control.Enable();
 	}
 }

@@ -31,17 +31,17 @@ public class NerdFlurry
 
 	public static string userLevel()
 	{
-		return num("Level", Player.instance != null ? Player.instance.level : 0);
+		return num("Level", Player.instance.level);
 	}
 
 	public static string userCoins()
 	{
-		return num("Coins", PlayerItems.instance != null ? PlayerItems.itemCount(PlayerItems.coinName) : 0);
+		return num("Coins", PlayerItems.itemCount(PlayerItems.coinName));
 	}
 
 	public static string userRubies()
 	{
-		return num("Rubies", PlayerItems.instance != null ? PlayerItems.itemCount(PlayerItems.rubyName) : 0);
+		return num("Rubies", PlayerItems.itemCount(PlayerItems.rubyName));
 	}
 
 	/// <summary>
@@ -57,7 +57,7 @@ public class NerdFlurry
 	/// </summary>
 	public static string levTime()
 	{
-		int current = Player.instance != null ? Player.instance.level : 0;
+		int current = Player.instance.level;
 		if (current != level)
 		{
 			level = current;

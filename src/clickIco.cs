@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The icon over an entity on a friend's farm; tapping it helps with that entity.
+/// The icon over an entity on a friend's farm; tapping it hides the icon.
 /// </summary>
 public class clickIco : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): vectors, rotations, colours, layer masks and random numbers.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -62,8 +61,6 @@ namespace UnityEngine
 				return len > 1e-5f ? this * (1 / len) : zero;
 			}
 		}
-
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
 	}
 
 	public struct Quaternion
@@ -137,8 +134,6 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
 
 		public static Color white => new Color(1, 1, 1, 1);
-
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 	}
 
 	public struct Color32
@@ -171,6 +166,8 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public static float Abs(float f) => Math.Abs(f);
+
+		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 	}

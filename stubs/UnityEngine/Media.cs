@@ -86,10 +86,8 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		internal string playing;
-
-		public void CrossFade(string animation) => playing = animation;
-
-		public bool IsPlaying(string name) => playing == name;
+		public void CrossFade(string animation)
+		{
+		}
 	}
 }

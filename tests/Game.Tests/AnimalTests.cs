@@ -73,14 +73,13 @@ public class AnimalTests : FarmTest
 	}
 
 	/// <summary>
-	/// Sends the bee onto a growing fruit, and once it is home opens the resting hive's menu (the first tap closes
-	/// what is open).
+	/// Sends the bee onto a growing fruit, and once it is home opens the resting hive's menu.
 	/// </summary>
 	void OpenRestingHive(EntityAnimalDock hive)
 	{
 		Drag(hive, All<EntityFruit>().First(f => f.ActionState() == PlaintState.GROW));
 		Run(3);
-		Do("tap Hive");
+		scene.control.closeAllInterfaces();
 		Do("tap Hive");
 		Run(1);
 	}
@@ -175,24 +174,11 @@ public class AnimalTests : FarmTest
 	}
 
 	[Fact]
-	public void SpeedUpTakesRubiesEndsTheTimerAndOpensTheBankWhenShort()
+	public void AnimalSpeedUpTakesRubiesEndsTheRestAndOpensTheBankWhenShort()
 	{
 		Start();
 		Run(1);
-		Do("tap Apple");
-		Run(1);
-		EntityFruit apple = Control.currentTarget.GetComponent<EntityFruit>();
 		TimerBar bar = scene.control.timerBar;
-		Assert.Equal("00:5", bar.timeLabel.text.Substring(0, 4));
-		Assert.Equal("0", bar.priceLabel.text);
-		Do("press SpeedUp");
-		Run(2);
-		Assert.Equal(PlaintState.READY, apple.ActionState());
-		Assert.Equal(1, StoryList.instance.Quests["speedUp"].isComplete);
-		Assert.NotSame(apple.gameObject, Control.currentTarget);
-		Assert.Equal("Apple", Control.currentTarget.name);
-		Assert.True(bar.gameObject.activeSelf);
-
 		EntityAnimalDock hive = Dock("Hive");
 		OpenRestingHive(hive);
 		Assert.Equal("4", bar.priceLabel.text);

@@ -7,13 +7,35 @@ using UnityEngine;
 /// </summary>
 public abstract class FarmTest : IDisposable
 {
-	protected string folder = FarmScene.CopyProfiles(Path.Combine(AppContext.BaseDirectory, "profiles"));
+	protected string folder = Path.Combine(Path.GetTempPath(), "farm-profiles-" + Guid.NewGuid().ToString("N"));
 	protected FarmScene scene;
+
+	protected FarmTest()
+	{
+		FarmScene.Copy(Path.Combine(AppContext.BaseDirectory, "profiles"), folder);
+	}
 
 	protected FarmScene Start(string playerId = "player1")
 	{
+		NewRun();
 		scene = FarmScene.Start(folder, playerId);
 		return scene;
+	}
+
+	/// <summary>
+	/// A scene after another in one process starts as a new run of the game would: nothing loaded, nothing selected.
+	/// </summary>
+	protected static void NewRun()
+	{
+		Profile.Loaded = false;
+		NetworkProfile.Loading = false;
+		Game.ErrorWhileLoading = false;
+		Control.GUIClick = false;
+		Control.currentTarget = null;
+		Control.currentTargetEntity = null;
+		ControlMoveTarget.enable = false;
+		HiddenObjectProcessor.hintCount = 0;
+		HiddenObjectProcessor.timeStatus = 0;
 	}
 
 	protected static void Run(float seconds)

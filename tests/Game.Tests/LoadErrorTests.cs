@@ -49,6 +49,7 @@ public class LoadErrorTests : FarmTest
 	[Fact]
 	public void FailedRequestIsAnError()
 	{
+		NewRun();
 		scene = new FarmScene();
 		scene.Build(folder, "player1");
 		scene.server.Stop();

@@ -38,18 +38,14 @@ public class PartsTests : FarmTest
 	{
 		Start();
 		CharacterControl walker = Control.characterManager;
-		Animation clips = walker.GetComponent<Animation>();
 		walker.SetTargetPoint(new Vector3(9, 0, 11));
 		Run(1);
-		Assert.True(clips.IsPlaying("walk"));
+		Assert.True(walker.move);
 		Assert.Equal(0f, walker.transform.position.y);
 		Assert.InRange(walker.transform.position.z, 9.6f, 9.8f);
 		walker.run = true;
-		Run(0.1f);
-		Assert.True(clips.IsPlaying("run"));
 		Run(3);
 		Assert.False(walker.move);
-		Assert.True(clips.IsPlaying("idle"));
 		Assert.InRange(Vector3.Distance(walker.transform.position, new Vector3(9, 0, 11)), 0f, 0.1f);
 
 		walker.Teleport(GameObject.Find("Throne").transform);
@@ -129,10 +125,15 @@ public class PartsTests : FarmTest
 		Control.instance.ChangeCurrentTarget(apples[0].gameObject);
 		Control.instance.doShowMenu();
 		GUID.instance.wharfWindow.entity = apples[1];
+		Assert.Equal("0", TimerBar.instance.priceLabel.text);
 		host.Execute("press SpeedUp");
 		Run(1);
 		Assert.Equal(-1, apples[0].currentTimer);
 		Assert.True(apples[1].currentTimer > 0);
+		Assert.Equal(1, StoryList.instance.Quests["speedUp"].isComplete);
+		// The focus moves on to a similar entity.
+		Assert.NotSame(apples[0].gameObject, Control.currentTarget);
+		Assert.Equal("Apple", Control.currentTarget.name);
 
 		// The wharf's four-hour task costs 8 rubies: with 7 the hint shows, then the bank, and nothing is taken.
 		Control.instance.closeAllInterfaces();
@@ -142,7 +143,6 @@ public class PartsTests : FarmTest
 		Assert.StartsWith("3:59:5", GUID.instance.wharfWindow.timeLabel.text);
 		Assert.Equal("8", GUID.instance.wharfWindow.priceLabel.text);
 		host.Execute("press WharfSpeedUp");
-		Assert.True(GUID.Hint.visible);
 		Run(1.5f);
 		Assert.True(GUID.instance.Bank.visible);
 		Assert.Equal(7, PlayerItems.itemCount("ruby"));

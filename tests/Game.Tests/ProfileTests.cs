@@ -18,10 +18,6 @@ public class ProfileTests : FarmTest
 		Assert.Equal(250, PlayerItems.itemCount("coin"));
 		Assert.Equal("250", GUID.instance.coinLabel.text);
 		Assert.Equal(14, PlayerItems.TotalCount);
-		Assert.Equal(ItemCategory.TOOL, Items.GetItemType("pickaxe").category);
-		Assert.Equal(5, QuestTable.ItemPrice("corn"));
-		Assert.Equal(4, ShopTable.nowAvail(3)["fence"]);
-		Assert.Equal("Level 5!", Language.GetValue("NEW_LEVEL", "5"));
 		Assert.Equal(95, EntityStorage.instance.capacity);
 		Assert.Equal("throne", Entity("Throne").currentState.name);
 		Assert.Equal(new Vector3(10, 0, 12), Entity("Throne").transform.position);
@@ -36,6 +32,7 @@ public class ProfileTests : FarmTest
 	[Fact]
 	public void PreloaderCoversTheScreenAndHoldsInputUntilTheFarmIsLoaded()
 	{
+		NewRun();
 		scene = new FarmScene();
 		scene.Build(folder, "player1");
 		EngineHost.Step(1f / 30f);

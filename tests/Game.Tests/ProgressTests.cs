@@ -98,6 +98,15 @@ public class ProgressTests : FarmTest
 	}
 
 	[Fact]
+	public void ExperienceBelowTheSecondThresholdIsLevelOneFromZero()
+	{
+		Start();
+		Assert.Equal(1, PlayerExperience.GetLevel(40));
+		Assert.Equal("40 / 100", PlayerExperience.getLabel(40));
+		Assert.Equal(40f, PlayerExperience.GetProgress(40));
+	}
+
+	[Fact]
 	public void LevelWindowOpensFromTheThresholdOnceAndTheLastLevelCapsExperience()
 	{
 		Start();
@@ -213,14 +222,13 @@ public class ProgressTests : FarmTest
 	{
 		Start();
 		GUID.instance.ShowBank("ruby", false, "test");
-		EngineHost.PayPurchase();
 		host.Execute("click BuyRubies");
 		Run(3);
 		Assert.Equal(7, PlayerItems.itemCount("ruby"));
 		Assert.True(GUID.instance.Bank.visible);
 		Assert.DoesNotContain("rubies_10", Profile.buys);
 
-		Assert.Contains("stat: ruby:99/USD", Logged(() => { EngineHost.PayPurchase(); EngineHost.PayPurchase(); }));
+		Assert.Contains("stat: ruby:99/USD", Logged(EngineHost.PayPurchase));
 		Assert.False(GUID.instance.Bank.visible);
 		Assert.Equal("You bought 10 rubies.", GUID.instance.messageWindow.message.text);
 		Assert.Contains("rubies_10", Profile.buys);

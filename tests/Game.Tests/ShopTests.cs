@@ -141,7 +141,6 @@ public class ShopTests : FarmTest
 		Assert.Equal(carsState.go, car.carState);
 		Assert.Equal(carTimer, car.currentTimer);
 		Assert.Same(shop, car.myWay);
-		// Restarting set the game clock back by the time played, so the trip ends that much later.
 		Run(carTimer - Clocks.time + 11);
 		Assert.Equal(carsState.wait, car.carState);
 		Assert.Equal(300, PlayerItems.itemCount("coin"));

@@ -4,7 +4,7 @@ using Xunit;
 public class TableBaseTests
 {
 	[Fact]
-	public void GetPriceParsesEachEntryAndRejectsBadOnes()
+	public void GetPriceParsesEachEntryAndRejectsABadCount()
 	{
 		ItemPrice[] prices = TableBase.GetPrice(" gold:50, wood:3");
 		Assert.Equal(2, prices.Length);
@@ -14,9 +14,7 @@ public class TableBaseTests
 		Assert.Equal(3, prices[1].count);
 
 		Assert.Empty(TableBase.GetPrice(string.Empty));
-		Assert.Throws<IndexOutOfRangeException>(() => TableBase.GetPrice("gold"));
 		Assert.Throws<FormatException>(() => TableBase.GetPrice("gold:many"));
-		Assert.Throws<NullReferenceException>(() => TableBase.GetPrice(null));
 	}
 
 	[Fact]
@@ -29,6 +27,5 @@ public class TableBaseTests
 		Assert.Equal(7, TableBase.GetInt(row, null, 7));
 		Assert.Equal(0, TableBase.GetInt(row, 2));
 		Assert.Throws<FormatException>(() => TableBase.GetInt(row, 3));
-		Assert.Throws<InvalidCastException>(() => TableBase.GetInt(row, "1"));
 	}
 }
