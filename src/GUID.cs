@@ -215,13 +215,21 @@ public class GUID : MonoBehaviour
 	/// </summary>
 	public void notEnought(ItemPrice[] required, EntityBase entity, string pName)
 	{
-		for (int i = 0; i < hintItems.Length; i++)
-		{
-			hintItems[i].gameObject.SetActive(i < required.Length);
-			if (i < required.Length)
-				hintItems[i].init(required[i]);
-		}
+		ShowHintItems(hintItems, required);
 		Hint.visible = true;
+	}
+
+	/// <summary>
+	/// Shows an item for each price (what it takes, against what the player holds) and hides the items left over.
+	/// </summary>
+	public static void ShowHintItems(HintItem[] items, ItemPrice[] prices)
+	{
+		for (int i = 0; i < items.Length; i++)
+		{
+			items[i].gameObject.SetActive(i < prices.Length);
+			if (i < prices.Length)
+				items[i].init(prices[i]);
+		}
 	}
 
 	/// <summary>

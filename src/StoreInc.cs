@@ -21,12 +21,7 @@ public class StoreInc : GameWindow
 		EntityStorage storage = EntityStorage.instance;
 		capacityLabel.text = storage.capacity.ToString();
 		nextCapacityLabel.text = storage.nextCapacity.ToString();
-		for (int i = 0; i < materials.Length; i++)
-		{
-			materials[i].gameObject.SetActive(i < storage.needMaterials.Length);
-			if (i < storage.needMaterials.Length)
-				materials[i].init(storage.needMaterials[i]);
-		}
+		GUID.ShowHintItems(materials, storage.needMaterials);
 	}
 
 	void upgrade()
