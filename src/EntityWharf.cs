@@ -71,10 +71,14 @@ public class EntityWharf : EntityBase
 	}
 
 	/// <summary>
-	/// Ends the timer for its price, or shows the rubies missing and then the bank.
+	/// Ends a running timer for its price, or shows the rubies missing and then the bank. With no timer it does nothing.
 	/// </summary>
 	public override void boost()
 	{
+		if (currentTimer < 1L)
+		{
+			return;
+		}
 		int rubies = PlayerItems.itemCount(PlayerItems.rubyName), price = boostPrice();
 		if (rubies < price)
 		{

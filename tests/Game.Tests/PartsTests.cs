@@ -154,5 +154,13 @@ public class PartsTests : FarmTest
 		Assert.Equal("wharf", EntityWharf.instance.currentState.name);
 		Assert.InRange(PlayerItems.itemCount("coin"), 280, 290);
 		Assert.True(GUID.instance.wharfRewardWindow.visible);
+
+		// With no task running, the speed-up changes nothing.
+		GUID.instance.wharfRewardWindow.visible = false;
+		host.Execute("press WharfSpeedUp");
+		Run(1);
+		Assert.Equal("wharf", EntityWharf.instance.currentState.name);
+		Assert.Equal(-1L, EntityWharf.instance.currentTimer);
+		Assert.False(GUID.instance.wharfRewardWindow.visible);
 	}
 }
