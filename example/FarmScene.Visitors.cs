@@ -15,7 +15,7 @@ public partial class FarmScene
 		wharf.states[0].nextState = "task";
 		wharf.states[1].nextState = "wharf";
 		wharf.states[1].timer = 14400;
-		wharf.states[1].dropItems = new EntityDropItem[] { Drop("coin", 30, 41), Drop("experience", 10, 13) };
+		wharf.states[1].dropItems = new EntityDropItem[] { Drop("coin", 30, 40), Drop("experience", 10, 12) };
 		prefabs.Add(wharf.gameObject);
 
 		QuestWindow quest = GameObject.Find("QuestWindow").GetComponent<QuestWindow>();

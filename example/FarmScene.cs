@@ -273,20 +273,20 @@ public partial class FarmScene : IDisposable
 		house.transform.position = new Vector3(8, 0, 8);
 		prefabs.Add(house.gameObject);
 
-		prefabs.Add(Garbage("Stone", EntityTypes.STONE, "pickaxe", Drop("stone", 1, 3), Drop("experience", 5, 6)).gameObject);
-		prefabs.Add(Garbage("Snag", EntityTypes.TREE, "axe", Drop("wood", 2, 4), Drop("experience", 5, 6)).gameObject);
+		prefabs.Add(Garbage("Stone", EntityTypes.STONE, "pickaxe", Drop("stone", 1, 2), Drop("experience", 5, 5)).gameObject);
+		prefabs.Add(Garbage("Snag", EntityTypes.TREE, "axe", Drop("wood", 2, 3), Drop("experience", 5, 5)).gameObject);
 
 		EntityThrone throne = Entity<EntityThrone>("Throne", root, State("throne", PlaintState.READY, "throne"));
 		throne.WhoAmI = EntityTypes.THRONE;
 		throne.states[0].requiredItems = new ItemPrice[] { new ItemPrice("coin", 50) };
-		throne.states[0].dropItems = new EntityDropItem[] { Drop("ruby", 1, 2) };
+		throne.states[0].dropItems = new EntityDropItem[] { Drop("ruby", 1, 1) };
 		prefabs.Add(throne.gameObject);
 
 		EntityTree tree = Entity<EntityTree>("AppleTree", root, State("tree", PlaintState.NONE, "tree"), State("dead", PlaintState.READY, "tree_dead"), State("cut", PlaintState.HARVEST, "tree_cut"));
 		tree.itemName = "Apple";
 		tree.states[0].countCanDrop = 6;
 		tree.states[1].nextState = "cut";
-		tree.states[1].dropItems = new EntityDropItem[] { Drop("wood", 2, 4) };
+		tree.states[1].dropItems = new EntityDropItem[] { Drop("wood", 2, 3) };
 		tree.states[1].icon = "axe";
 		tree.states[2].requiredItems = new ItemPrice[] { new ItemPrice("axe", 1) };
 		tree.states[2].situations[0].PlayTime = 0.5f;
@@ -299,7 +299,7 @@ public partial class FarmScene : IDisposable
 		EntityFruit apple = Entity<EntityFruit>("Apple", root, State("fruit", PlaintState.SOW, "apple_small", "apple_mid", "apple_ripe"), State("picked", PlaintState.HARVEST, "apple_picked"));
 		apple.states[0].timer = 60;
 		apple.states[0].nextState = "picked";
-		apple.states[0].dropItems = new EntityDropItem[] { Drop("apple", 1, 3), Drop("experience", 2, 3) };
+		apple.states[0].dropItems = new EntityDropItem[] { Drop("apple", 1, 2), Drop("experience", 2, 2) };
 		apple.states[0].situations[0].animation = AnimationType.PERCENT;
 		apple.states[0].situations[0].views[1].percent = 50;
 		apple.states[0].situations[0].views[2].percent = 100;

@@ -258,10 +258,13 @@ public class Entities : MonoBehaviour
         if (Profile.oldProfile && serializedEntities != null)
             convert(serializedEntities);
 
-        foreach (JSONObject entityData in serializedEntities.list)
+        if (serializedEntities != null)
         {
-            if (entityData != null)
-                LoadEntity(entityData, true);
+            foreach (JSONObject entityData in serializedEntities.list)
+            {
+                if (entityData != null)
+                    LoadEntity(entityData, true);
+            }
         }
 
         instance.StartCoroutine(updateEntities());
@@ -391,10 +394,10 @@ public class Entities : MonoBehaviour
                         {
                             if (obj.HasField("asset") && obj.GetField("asset", null).str == _asset)
                             {
-                                var _checkID = (int)obj.GetField("ID", null).n;
+                                var _checkID = obj.HasField("ID") ? (int)obj.GetField("ID", null).n : 0;
                                 if (_checkID == 0)
                                 {
-                                    string _truID = obj.GetField("ID", null).str;
+                                    string _truID = obj.GetStringField("ID");
                                     if (!string.IsNullOrEmpty(_truID))
                                         trueIDS.Add(_asset + _truID, _id);
                                     obj.SetField("ID", _id);

@@ -243,9 +243,7 @@ public class EntityFruit : EntityBase
 		currentTimer = -1L;
 		nextPercent = -1f;
 		percent = 100f;
-		// currentState is dereferenced here before its null check below, so this method expects a
-		// state to be set.
-		if (currentState.dropItems == null || currentState.dropItems.Length < 1)
+		if (currentState == null || currentState.dropItems == null || currentState.dropItems.Length < 1)
 		{
 			// Advances on its own only when the stage drops nothing and the next stage needs no
 			// items. A stage with drops waits for a harvest.
@@ -281,7 +279,7 @@ public class EntityFruit : EntityBase
 			openMenuOnStateChange = false;
 			// Opens the harvest menu only when this stage has something to drop. Otherwise input
 			// is enabled again after boost disabled it.
-			if (currentState.dropItems.Length > 0)
+			if (currentState.dropItems != null && currentState.dropItems.Length > 0)
 			{
 				Control.instance.ChangeCurrentTarget(gameObject);
 				Control.instance.doShowMenu();
@@ -413,8 +411,6 @@ public class EntityFruit : EntityBase
 			destroyMe();
 			return;
 		}
-		// The view is refreshed before the new timer is set, so it still sees the old timer value.
-		OnStateUpdate(AnimationSituation.NONE);
 		if (currentState.timer > 0)
 		{
 			currentTimer = Clocks.time + currentState.timer;
@@ -426,6 +422,8 @@ public class EntityFruit : EntityBase
 		percent = 0f;
 		currentView = null;
 		currentSituation = null;
+		// The view is refreshed once the new timer is set, so it shows the new stage's first view.
+		OnStateUpdate(AnimationSituation.NONE);
 		if (Profile.Loaded && GUID.instance != null && Traning.isEnabled(EnableAction.QUEST_CHECK, string.Empty))
 		{
 			GUID.instance.facedQList.checkAll();
@@ -498,10 +496,9 @@ public class EntityFruit : EntityBase
 		{
 			if (state.AutoChangeType == changeViewType.RANDOM)
 			{
-				// Weighted pick: AutoUseChance values add up until they pass a roll of 0 to 98,
-				// since the upper bound is excluded. Example: with weights 50 and 50 and a roll of
-				// 60, the second view is chosen.
-				int num = UnityEngine.Random.Range(0, 99);
+				// Weighted pick: AutoUseChance values add up until they pass a roll of 0 to 99.
+				// Example: with weights 50 and 50 and a roll of 60, the second view is chosen.
+				int num = UnityEngine.Random.Range(0, 100);
 				int num2 = 0;
 				SituationView situationView3 = null;
 				for (int j = 0; j < state.situations.Length; j++)
@@ -603,9 +600,8 @@ public class EntityFruit : EntityBase
 				// 29.
 				if (UnityEngine.Random.Range(0, 100) < entityDropItem.chance)
 				{
-					// Random.Range with int arguments excludes the upper bound, so maxCount itself
-					// is never dropped.
-					int pCount = UnityEngine.Random.Range(entityDropItem.minCount, entityDropItem.maxCount);
+					// Random.Range with int arguments excludes the upper bound, so it is maxCount + 1.
+					int pCount = UnityEngine.Random.Range(entityDropItem.minCount, entityDropItem.maxCount + 1);
 					dropItem(entityDropItem.itemType, pCount, "Harvest");
 				}
 			}
@@ -654,6 +650,11 @@ public class EntityFruit : EntityBase
 			currentSituation = getSituation(currentState, string.Empty, AnimationSituation.DEFAULT);
 		}
 		else if (currentView != null)
+		{
+			return;
+		}
+		// A state with no situation to go back to keeps its view.
+		if (currentSituation == null)
 		{
 			return;
 		}

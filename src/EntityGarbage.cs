@@ -165,9 +165,9 @@ public class EntityGarbage : EntityBase {
 			// A roll of 0..99 against chance makes chance a percentage: 30 drops in 30 of 100
 			// rolls, 0 never drops, and 100 or more always drops.
 			if(Random.Range(0,100) < dropped.chance) {
-				// Random.Range with ints excludes the upper bound, so maxCount itself is never
-				// dropped; minCount 1, maxCount 3 yields 1 or 2.
-				int count = Random.Range(dropped.minCount, dropped.maxCount);
+				// Random.Range with ints excludes the upper bound, so it is maxCount + 1;
+				// minCount 1, maxCount 3 yields 1, 2 or 3.
+				int count = Random.Range(dropped.minCount, dropped.maxCount + 1);
 				dropItem(dropped.itemType, count, "Harvest");
 			}
 		}

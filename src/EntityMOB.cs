@@ -331,7 +331,7 @@ public class EntityMOB: EntityBase
 			// The bonus-item branch already covers every level above 4, so the dynamite branch is
 			// reached only when the first random roll fails and the second passes.
 			if (Player.instance.level > 4 && UnityEngine.Random.value > Quests.specmobChanse) {
-				PlayerItems.AddItem(Quests.specrewardMob[UnityEngine.Random.Range(0,Quests.specrewardMob.Length-1)], 1, this.gameObject, false, false);
+				PlayerItems.AddItem(Quests.specrewardMob[UnityEngine.Random.Range(0,Quests.specrewardMob.Length)], 1, this.gameObject, false, false);
 			} else if (Player.instance.level > 20 && UnityEngine.Random.value > Quests.specmobChanse) {
 				PlayerItems.AddItem("dynamite", 1, this.gameObject,false,false);
 			}
@@ -344,10 +344,9 @@ public class EntityMOB: EntityBase
 		}
 		if (canAsk.Count > 0) {
 			foreach(EntityStateType state in states) {
-				if (state.plaintState == PlaintState.EMPTY) {
-					// Integer Range excludes the upper bound, so the last entry is never picked
-					// unless it is the only one.
-					int rnd = UnityEngine.Random.Range(0,canAsk.Count-1);
+				// A state left over when the list has run out keeps the request it has.
+				if (state.plaintState == PlaintState.EMPTY && canAsk.Count > 0) {
+					int rnd = UnityEngine.Random.Range(0,canAsk.Count);
 					state.requiredItems = new ItemPrice[1];
 					// Count is 1 to 3, since the upper bound 4 is excluded.
 					state.requiredItems[0] = new ItemPrice(canAsk[rnd], UnityEngine.Random.Range(1, 4));
@@ -455,9 +454,9 @@ public class EntityMOB: EntityBase
 		}
 		if (thedefault == null) {
 			if (state.AutoChangeType == changeViewType.RANDOM) {
-				// Roll is 0 to 98; the first situation whose running AutoUseChance total passes it
+				// Roll is 0 to 99; the first situation whose running AutoUseChance total passes it
 				// is used.
-				int chance = UnityEngine.Random.Range(0,99);
+				int chance = UnityEngine.Random.Range(0,100);
 				int curChance = 0;
 				SituationView fisrt = null;
 				for (int i=0; i<state.situations.Length; i++) {
@@ -509,8 +508,8 @@ public class EntityMOB: EntityBase
 	void Drop() {
 		foreach (EntityDropItem newItem in this.currentState.dropItems) {
 			if (UnityEngine.Random.Range(0, 100) < newItem.chance) {
-				// Integer Range excludes maxCount, so equal min and max give exactly that count.
-				int count = UnityEngine.Random.Range(newItem.minCount,newItem.maxCount);
+				// Integer Range excludes its upper bound, so it is maxCount + 1.
+				int count = UnityEngine.Random.Range(newItem.minCount,newItem.maxCount+1);
 				dropItem(newItem.itemType, count, "Harvest");
 			}
 		}
@@ -552,7 +551,7 @@ public class EntityMOB: EntityBase
 			|| currentSituation.situation == AnimationSituation.MOVERIGHT)
 		) {
 		} else if (currentState.AutoChangeType == changeViewType.TODEFAULT
-		           && currentSituation.situation != AnimationSituation.DEFAULT) {
+		           && (currentSituation == null || currentSituation.situation != AnimationSituation.DEFAULT)) {
 			currentSituation = getSituation(currentState,string.Empty,AnimationSituation.DEFAULT);
 		} else if (currentState.AutoChangeType == changeViewType.RANDOM
 		           && (currentSituation == null || seriesTimer > currentSituation.PlayTime)) {

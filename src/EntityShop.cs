@@ -487,10 +487,10 @@ public class EntityShop : EntityBase
 		{
 			if (state.AutoChangeType == changeViewType.RANDOM)
 			{
-				// rn is between 0 and 98. Chances are summed in order, and the first situation
-				// whose running sum passes rn is chosen. If the chances sum to 99 or less, the
+				// rn is between 0 and 99. Chances are summed in order, and the first situation
+				// whose running sum passes rn is chosen. If the chances sum to 100 or less, the
 				// first chanced item is the fallback.
-				int rn = Random.Range(0, 99);
+				int rn = Random.Range(0, 100);
 				int cv = 0;
 				SituationView last = null;
 				for (int i = 0; i < state.situations.Length; i++)

@@ -146,9 +146,9 @@ public class EntityThrone : EntityBase
                     // item.chance is a percentage. 30 drops on roughly 30 of 100 harvests.
                     if (Random.Range(0, 100) < item.chance)
                     {
-                        // Random.Range with ints excludes the upper bound, so maxCount itself
-                        // never drops. With 1..3 the result is 1 or 2.
-                        int count = Random.Range(item.minCount, item.maxCount);
+                        // Random.Range with ints excludes the upper bound, so it is maxCount + 1.
+                        // With 1..3 the result is 1, 2 or 3.
+                        int count = Random.Range(item.minCount, item.maxCount + 1);
                         dropItem(item.itemType, count, "Harvest");
                     }
                 }

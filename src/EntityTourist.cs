@@ -398,12 +398,12 @@ public class EntityTourist : EntityBase
 		{
 			foreach (EntityStateType state in states)
 			{
-				if (state.plaintState == PlaintState.EMPTY)
+				// A state left over when the list has run out keeps the request it has.
+				if (state.plaintState == PlaintState.EMPTY && canAsk.Count > 0)
 				{
-					// The int overload of Random.Range leaves out the upper bound, so the last
-					// canAsk entry is never picked. A list of one always picks index 0. The amount
-					// is 4 to 6.
-					int selected = UnityEngine.Random.Range(0, canAsk.Count - 1);
+					// The int overload of Random.Range leaves out the upper bound, so any canAsk
+					// entry may be picked. The amount is 4 to 6.
+					int selected = UnityEngine.Random.Range(0, canAsk.Count);
 					state.requiredItems = new ItemPrice[1];
 					state.requiredItems[0] = new ItemPrice(canAsk[selected], UnityEngine.Random.Range(4, 7));
 					canAsk.Remove(canAsk[selected]);
@@ -561,8 +561,8 @@ public class EntityTourist : EntityBase
 			if (state.AutoChangeType == changeViewType.RANDOM)
 			{
 				// Each chance adds up along the list. For example, chances 30 and 50 with a roll
-				// of 40 pick the second situation. Int Random.Range(0, 99) gives 0 to 98.
-				int chance = UnityEngine.Random.Range(0, 99);
+				// of 40 pick the second situation. Int Random.Range(0, 100) gives 0 to 99.
+				int chance = UnityEngine.Random.Range(0, 100);
 				int current = 0;
 				SituationView last = null;
 				for (int i = 0; i < state.situations.Length; i++)
@@ -632,9 +632,9 @@ public class EntityTourist : EntityBase
 		{
 			if (UnityEngine.Random.Range(0, 100) < item.chance)
 			{
-				// The int Random.Range leaves out maxCount. When min equals max, as with the
-				// coins, it returns that value. Experience 1..2 always gives 1.
-				int count = UnityEngine.Random.Range(item.minCount, item.maxCount);
+				// The int Random.Range leaves out its upper bound, so it is maxCount + 1.
+				// Experience 1..2 gives 1 or 2.
+				int count = UnityEngine.Random.Range(item.minCount, item.maxCount + 1);
 				dropItem(item.itemType, count, "Harvest");
 			}
 		}
@@ -677,6 +677,11 @@ public class EntityTourist : EntityBase
 
 	private void OnAnimationComplete()
 	{
+		// A timed situation that has run out, or a stopped tourist, waits for the next tick.
+		if (currentSituation == null)
+		{
+			return;
+		}
 		// Walking animations keep their situation and only replay their first view.
 		if (currentSituation.situation == AnimationSituation.MOVEBACK ||
 			currentSituation.situation == AnimationSituation.MOVEFORW ||
@@ -699,6 +704,11 @@ public class EntityTourist : EntityBase
 			currentSituation = getSituation(currentState, string.Empty, AnimationSituation.NONE, currentSituation);
 		}
 		else if (currentView != null)
+		{
+			return;
+		}
+		// A state with no situation to go back to keeps its view.
+		if (currentSituation == null)
 		{
 			return;
 		}

@@ -108,8 +108,8 @@ public class EntityTree : EntityBase
 				{
 					if (UnityEngine.Random.Range(0, 100) < item.chance)
 					{
-						// The int Random.Range leaves out maxCount, unless min equals max.
-						int count = UnityEngine.Random.Range(item.minCount, item.maxCount);
+						// The int Random.Range leaves out its upper bound, so it is maxCount + 1.
+						int count = UnityEngine.Random.Range(item.minCount, item.maxCount + 1);
 						dropItem(item.itemType, count, "Harvest");
 					}
 				}
@@ -255,7 +255,7 @@ public class EntityTree : EntityBase
 		{
 			// The search starts at a random spot and goes around with wraparound until it returns
 			// to the start. The last index is never the starting point.
-			for (int i = UnityEngine.Random.Range(0, places.Length - 1), c = -1; i != c; c++)
+			for (int i = UnityEngine.Random.Range(0, places.Length - 1), c = -1; i != c % places.Length; c++)
 			{
 				if (c == -1) 
 				{
@@ -337,7 +337,7 @@ public class EntityTree : EntityBase
 			StartCoroutine(destroyer());
 		}
 
-		if (currentState.situations != null && currentState.situations.Length > 0)
+		if (currentState != null && currentState.situations != null && currentState.situations.Length > 0)
 		{
 			if (currentState.situations[0].views != null && currentState.situations[0].views.Length > 0)
 			{

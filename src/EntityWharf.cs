@@ -33,7 +33,7 @@ public class EntityWharf : EntityBase
 		{
 			if (Random.Range(0, 100) < drop.chance)
 			{
-				dropItem(drop.itemType, Random.Range(drop.minCount, drop.maxCount), "Wharf");
+				dropItem(drop.itemType, Random.Range(drop.minCount, drop.maxCount + 1), "Wharf");
 			}
 		}
 		NextState();

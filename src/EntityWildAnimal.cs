@@ -327,7 +327,7 @@ public class EntityWildAnimal : EntityBase {
 
 		// The state advances only when the current state drops nothing and the next one needs no
 		// items. Otherwise it stays with the timer at -1.
-		if(currentState.dropItems == null || currentState.dropItems.Length < 1) {
+		if(currentState == null || currentState.dropItems == null || currentState.dropItems.Length < 1) {
 			if(currentState != null && currentState.nextState != null && currentState.nextState != string.Empty) {
 				EntityStateType state = GetStateByName(currentState.nextState);
 				
@@ -342,7 +342,7 @@ public class EntityWildAnimal : EntityBase {
 
 		if(openMenuOnStateChange) {
 			openMenuOnStateChange = false;
-			if(currentState.dropItems.Length > 0) {
+			if(currentState.dropItems != null && currentState.dropItems.Length > 0) {
 				Control.instance.ChangeCurrentTarget(gameObject);
 				Control.instance.doShowMenu();
 			}
@@ -451,10 +451,9 @@ public class EntityWildAnimal : EntityBase {
 			Traning.changeState(EnableAction.ENTITY_DROP, gameObject);
 			foreach(EntityDropItem drop in currentState.dropItems) {
 				// The chance is a percentage rolled as 0..99. The int Random.Range excludes its
-				// upper bound, so the count runs from minCount to maxCount - 1, or is minCount
-				// when both are equal.
+				// upper bound, so the count runs from minCount to maxCount.
 				if(Random.Range(0, 100) < drop.chance) {
-					int c = Random.Range(drop.minCount, drop.maxCount);
+					int c = Random.Range(drop.minCount, drop.maxCount + 1);
 					dropItem(drop.itemType, c, "Harvest");
 				}
 			}
@@ -539,10 +538,10 @@ public class EntityWildAnimal : EntityBase {
 		}
 		else if(state.AutoChangeType == changeViewType.RANDOM)
 		{   
-			// This roll gives 0..98. Chances add up in array order and the first situation whose
+			// This roll gives 0..99. Chances add up in array order and the first situation whose
 			// running total passes the roll wins. When none passes, the first situation with a
 			// chance is used.
-			int rnd = Random.Range(0, 99);
+			int rnd = Random.Range(0, 100);
 			int cnd = 0;
 			SituationView first = null;
 
@@ -618,6 +617,11 @@ public class EntityWildAnimal : EntityBase {
 			currentSituation = getSituation(currentState, string.Empty, AnimationSituation.NONE, currentSituation);
 		}
 		else if(currentView != null) {  //- we changed gameState or save playing and has custom view
+			return;
+		}
+
+		// A state with no situation to go back to keeps its view.
+		if(currentSituation == null) {
 			return;
 		}
 

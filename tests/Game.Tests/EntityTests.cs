@@ -19,6 +19,11 @@ public class EntityTests : FarmTest
 		Assert.Equal(1, fruit.Count(f => f.revert));
 		Assert.Equal("apple_small", fruit[0].player.symbolName);
 		Assert.Equal(PlaintState.GROW, fruit[0].ActionState());
+		// A stage that drops nothing moves on by itself to the next growing stage, whose view shows at once.
+		EntityStateType next = fruit[1].GetStateByName("picked");
+		next.plaintState = PlaintState.SOW;
+		next.timer = 60;
+		fruit[1].currentState.dropItems = new EntityDropItem[0];
 
 		Run(31);
 		Assert.InRange(fruit[0].percent, 50f, 60f);
@@ -26,6 +31,14 @@ public class EntityTests : FarmTest
 		Run(30);
 		Assert.Equal(PlaintState.READY, fruit[0].ActionState());
 		Assert.Equal("apple_ripe", fruit[0].player.symbolName);
+		Assert.Equal("picked", fruit[1].currentState.name);
+		Assert.Equal("apple_picked", fruit[1].player.symbolName);
+
+		// With every place busy, a fruit whose search starts at the first place finds none, and the call returns.
+		EntityFruit extra = ((GameObject)Object.Instantiate(Entities.GetEntityPrefab("Apple"))).GetComponent<EntityFruit>();
+		Random.seed = 1;
+		Assert.True(System.Threading.Tasks.Task.Run(() => tree.added(extra)).Wait(5000));
+		Assert.DoesNotContain(tree.GetComponentsInChildren<positioner>(), p => p.myObject == extra.gameObject);
 	}
 
 	[Fact]

@@ -47,6 +47,17 @@ public class ProfileTests : FarmTest
 	}
 
 	[Fact]
+	public void OldSaveRecordWithoutAnIdTakesTheIdOfItsDefault()
+	{
+		File.WriteAllText(Path.Combine(folder, "player1", "user_entities.txt"), "[{\"asset\":\"Mill\",\"X\":3,\"Z\":3}]");
+		Start();
+		Assert.True(Profile.Loaded);
+		EntityBase mill = Assert.Single(Object.FindObjectsOfType<EntityBase>(), e => e.name == "Mill");
+		Assert.Equal(7, mill.ID);
+		Assert.Equal(new Vector3(3, 0, 3), mill.transform.position);
+	}
+
+	[Fact]
 	public void ZipProfileWithoutItemsGetsTheStarterGoods()
 	{
 		Directory.Delete(Path.Combine(folder, "player1"), true);

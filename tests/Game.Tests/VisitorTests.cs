@@ -73,7 +73,7 @@ public class VisitorTests : FarmTest
 		Give("Tourist");
 		Assert.Equal(6 - asked, PlayerItems.itemCount("apple"));
 		Assert.Equal(250 + paid, PlayerItems.itemCount("coin"));
-		Assert.InRange(Player.instance.experience, 120, 121);
+		Assert.InRange(Player.instance.experience, 120, 122);
 		Assert.Equal("task", EntityWharf.instance.currentState.name);
 		Assert.Equal("back", tourist.currentState.name);
 		Run(4);
@@ -187,6 +187,16 @@ public class VisitorTests : FarmTest
 					Assert.Equal(new[] { "experience", "70", "1", "2" }, new[] { wait.dropItems[1].itemType, wait.dropItems[1].chance.ToString(), wait.dropItems[1].minCount.ToString(), wait.dropItems[1].maxCount.ToString() });
 			}
 			Assert.Equal(mob ? new[] { 1, 2, 3 } : new[] { 4, 5, 6 }, counts.OrderBy(c => c));
+
+			// A second asking state finds the one askable good taken by the first and keeps what it has.
+			EntityStateType more = new EntityStateType { name = "more", plaintState = PlaintState.EMPTY };
+			visitor.states = visitor.states.Append(more).ToArray();
+			if (mob)
+				((EntityMOB)visitor).execQuest(true);
+			else
+				((EntityTourist)visitor).execQuest(true);
+			Assert.Equal("apple", Wait(visitor).requiredItems.Single().typeName);
+			Assert.Empty(more.requiredItems);
 		}
 	}
 
