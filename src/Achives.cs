@@ -123,7 +123,9 @@ public class Achives : MonoBehaviour
 	}
 	public Achieve getAchiveByTag(string pName)
 	{
-		// achieves is null when no column was found, so this and ProgressEvent throw in that case.
+		// achieves is null when no column was found; then no tag matches.
+		if (achieves == null)
+			return null;
 		foreach (Achieve ac in achieves.Values)
 			if (ac.ItemName == pName)
 				return ac;
@@ -225,6 +227,8 @@ public class Achives : MonoBehaviour
 			if (eb != null && eb.Length > 1) e.count = eb.Length;
 		}
 		
+		// With no column for this game there is nothing to progress.
+		if (achieves == null) return;
 		foreach (Achieve ac in achieves.Values)
 		{
 			if (e.name == ac.ItemName)

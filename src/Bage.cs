@@ -43,8 +43,8 @@ public class Bage : MonoBehaviour
                 toAlpha = 1f;
             }
 
-            // Only the smooth mode started by switchIconsOn fades; JustShowIcon leaves alpha
-            // untouched. A zero target is skipped because switchIconsOff has already hidden both
+            // Only the smooth mode started by switchIconsOn fades; JustShowIcon keeps full
+            // alpha. A zero target is skipped because switchIconsOff has already hidden both
             // objects.
             if (toAlpha > 0 && toAlpha != needIcon.alpha && smooth)
             {
@@ -139,6 +139,10 @@ public class Bage : MonoBehaviour
             }
             else
             {
+                Color32 color = (Color32)needBack.transform.renderer.material.color;
+                color.a = 255;
+                needBack.transform.renderer.material.color = color;
+                needIcon.alpha = 1f;
                 needIcon.spriteName = _needIcon;
                 if (!needBack.gameObject.activeSelf)
                 {

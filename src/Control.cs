@@ -97,7 +97,7 @@ public class Control : MonoBehaviour
 			return;
 	    // Escape closes open windows first, unless the tutorial is running. With nothing to close,
 	    // it saves and quits.
-	    if(Input.GetKey(KeyCode.Escape))
+	    if(Input.GetKeyDown(KeyCode.Escape))
 	    {
 			if(anyWindowOpened(false) && !Traning.Active)
 			{

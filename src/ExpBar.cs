@@ -24,6 +24,10 @@ public class ExpBar : MonoBehaviour {
 		OnExperienceChange();
 	}
 	
+	private void OnDestroy() {
+		Player.ExperienceChangeEvent -= OnExperienceChange;
+	}
+	
 	void OnResize() {
 	}
 	

@@ -9,6 +9,7 @@ public class HoButtonScript : MonoBehaviour
 	public UISprite okIcon;
 
 	private hiddenGameObject ho;
+	private bool waiting;
 
 	private int price;
 	public void init(string pIco, bool found, int pPrice, string pLost = "")
@@ -69,8 +70,11 @@ public class HoButtonScript : MonoBehaviour
 				{
 					// Strictly greater, so a player holding exactly the price is sent to the bank
 					// instead.
-					if(PlayerItems.itemCount("coin") > price)
+					// A press while the camera is still on its way to the object is neither paid
+					// nor sent to the bank.
+					if(!waiting && PlayerItems.itemCount("coin") > price)
 					{
+						waiting = true;
 						HiddenObjectProcessor.hintCount++;
 						PlayerItems.RemoveItem("coin", price, ho.gameObject, "hidden");
 						// The hit is deferred until the camera reaches the object; CameraAtPos
@@ -78,7 +82,7 @@ public class HoButtonScript : MonoBehaviour
 						IsoCameraMove.cameraAtPosition += CameraAtPos;
 						IsoCameraMove.SetTarget(ho.gameObject, false, true);
 					}
-					else
+					else if(!waiting)
 					{
 						GUID.instance.ShowBank("coin", false, "Hidden Object");
 					}
@@ -91,6 +95,7 @@ public class HoButtonScript : MonoBehaviour
 	private void CameraAtPos(GameObject go, bool needShowMenu, bool pMoving)
 	{
 		IsoCameraMove.cameraAtPosition -= CameraAtPos;
+		waiting = false;
 		if(ho != null)
 		{
 			// ho is the object stored by the latest press; a second press before arrival replaces

@@ -40,7 +40,7 @@ public class LUContainerPart : MonoBehaviour {
 		// setter keeps.
 		for (int i = 0; i<len; i++) {
 			itemsList[i].transform.localPosition = new Vector3((i + offset)*CellWidth, 0, -5);
-			itemsList[i].transform.localRotation = new Quaternion(0, 0, 0, 0);
+			itemsList[i].transform.localRotation = Quaternion.identity;
 		}
 	}
 	
@@ -59,7 +59,7 @@ public class LUContainerPart : MonoBehaviour {
 		bItem.transform.parent = transform;
 		bItem.transform.localScale = Vector3.one;
 		bItem.transform.localPosition = Vector3.zero;
-		bItem.transform.localRotation = new Quaternion(0,0,0,0);
+		bItem.transform.localRotation = Quaternion.identity;
 		itemsList.Add(bItem);
 	}
 }

@@ -86,7 +86,7 @@ public class LUWindow : MonoBehaviour {
 			cont.transform.localPosition = new Vector3(cont.transform.localPosition.x, 45.5f, -5.0f);
 		} else {
 			loginButton.SetActive(true);
-			checker.startsChecked = false;
+			checker.isChecked = false;
 			checker.gameObject.SetActive(false);
 			cont.transform.localPosition = new Vector3(cont.transform.localPosition.x, -30, -5.0f);
 		}

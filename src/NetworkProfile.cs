@@ -49,8 +49,8 @@ public class NetworkProfile : MonoBehaviour
 				string[] strs = loader.text.Split(new char[]{'\r'});
 				profURI = strs[0];
 				// Ensures a trailing slash so fname can append file names; an empty first line
-				// would throw here.
-				if (profURI[profURI.Length - 1] != '/') profURI = profURI + "/";
+				// stays empty, as when the server has no profile.
+				if (profURI != string.Empty && profURI[profURI.Length - 1] != '/') profURI = profURI + "/";
 				if (strs.Length > 1)
 					serverMess = strs[1];
 			}
@@ -90,10 +90,11 @@ public class NetworkProfile : MonoBehaviour
 			yield return StartCoroutine(loadProfileURI(fbid, true));
 			
 			vURI = profURI;
-			// Returning here leaves the loading screen shown.
+			// The loading screen is taken down, so the HUD's home button can try again.
 			if (vURI == string.Empty)
 			{
 				GUID.instance.message(Language.GetValue("INTERNET"), Language.GetValue("NOT_CONNECTED"));
+				Mage.instance.loader.hide();
 				yield break;
 			}
 			// A zip path selects the packed format; otherwise each key is fetched as its own file.
@@ -103,13 +104,17 @@ public class NetworkProfile : MonoBehaviour
 				yield return StartCoroutine(loadOldProfile(fbid, vURI));
 		}
 		else
+		{
+			Mage.instance.loader.hide();
 			yield break;
+		}
 		
 		if (data == null || data.Count < 1)
 		{
 			Game.ErrorWhileLoading = true;
 			GUID.instance.message(Language.GetValue("INTERNET"), Language.GetValue("NOT_CONNECTED"));
 			Loading = false;
+			Mage.instance.loader.hide();
 			yield break;
 		}
 		

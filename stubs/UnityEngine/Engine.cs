@@ -63,6 +63,8 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) => EngineHost.keys.Contains(key);
 
+		public static bool GetKeyDown(KeyCode key) => EngineHost.keysDown.Contains(key);
+
 		public static bool GetMouseButtonDown(int button) => button == 0 && EngineHost.mouseDown;
 
 		public static bool GetMouseButtonUp(int button) => button == 0 && EngineHost.mouseUp;

@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal static readonly List<Component> comps = new List<Component>();
 		internal static readonly List<Object> doomed = new List<Object>();
 		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		internal static bool suspended, inStep, mouseDown, mouseUp;
 		internal static int frame;
 		internal static Vector3 mouse;
@@ -91,6 +92,7 @@ namespace UnityEngine
 			{
 				inStep = false;
 				mouseDown = mouseUp = false;
+				keysDown.Clear();
 			}
 			comps.RemoveAll(c => c.destroyed);
 			objects.RemoveAll(g => g.destroyed);
@@ -127,7 +129,11 @@ namespace UnityEngine
 			mouseUp = true;
 		}
 
-		public static void KeyDown(KeyCode key) => keys.Add(key);
+		public static void KeyDown(KeyCode key)
+		{
+			if (keys.Add(key))
+				keysDown.Add(key);
+		}
 
 		public static void KeyUp(KeyCode key) => keys.Remove(key);
 
@@ -158,6 +164,7 @@ namespace UnityEngine
 			mouse = Vector3.zero;
 			mouseDown = mouseUp = false;
 			keys.Clear();
+			keysDown.Clear();
 			TouchCount = 0;
 			GUIUtility.hotControl = 0;
 			QuitRequested = false;

@@ -76,6 +76,7 @@ public class HiddenTests : FarmTest
 
 		Vector3 sugar = Lying("sugar").transform.position;
 		new Host(TextWriter.Null).Execute("press HOSlot2");
+		new Host(TextWriter.Null).Execute("press HOSlot2");
 		Assert.Equal(247, PlayerItems.itemCount("coin"));
 		Run(1);
 		Assert.True(panel.hoButtons[2].okIcon.gameObject.activeSelf);

@@ -199,7 +199,10 @@ public class InputTests : FarmTest
 		Start();
 		Traning.Active = false;
 		Tap("Storage");
-		Do("key Escape");
+		// A key held over two frames only closes the window.
+		EngineHost.KeyDown(KeyCode.Escape);
+		Run(2f / 30f);
+		EngineHost.KeyUp(KeyCode.Escape);
 		Assert.False(Store.instance.visible);
 		Assert.False(EngineHost.QuitRequested);
 		Traning.Active = true;

@@ -20,7 +20,12 @@ public class LoadErrorTests : FarmTest
 		Start("nobody");
 		AssertNotConnectedMessage();
 		Assert.False(Game.ErrorWhileLoading);
-		Assert.True(preloader.instance.gameObject.activeSelf);
+		Assert.False(preloader.instance.gameObject.activeSelf);
+		// The HUD's home button tries again.
+		FarmScene.Copy(Path.Combine(folder, "friend1"), Path.Combine(folder, "nobody"));
+		new Host(TextWriter.Null).Execute("click DragButton");
+		Run(2);
+		Assert.True(Profile.Loaded);
 	}
 
 	[Fact]

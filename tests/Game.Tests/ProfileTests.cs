@@ -91,11 +91,16 @@ public class ProfileTests : FarmTest
 		EngineHost.Step(1f / 30f);
 		Assert.True(EngineHost.QuitRequested);
 		Assert.Contains("\"count\":255", Saved("player1", "items"));
+		UILabel closedBar = ExpBar.instance.expLabel;
 		scene.Dispose();
 
 		Start();
 		Assert.Equal(255, PlayerItems.itemCount("coin"));
 		Assert.Equal(140, Player.instance.experience);
+		// The bar of the closed scene no longer follows the experience.
+		string shown = closedBar.text;
+		Player.AddExperience(1);
+		Assert.Equal(shown, closedBar.text);
 		Assert.Equal(new Vector3(3, 0, 3), Entity("Throne").transform.position);
 		Assert.Contains(3, Entities.deletedIDS);
 		Assert.DoesNotContain(Object.FindObjectsOfType<EntityBase>(), e => e.ID == 3);

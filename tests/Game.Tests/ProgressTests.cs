@@ -218,6 +218,28 @@ public class ProgressTests : FarmTest
 	}
 
 	[Fact]
+	public void SettingsWithoutAColumnForTheGameProgressNothing()
+	{
+		EngineHost.SignInAllowed = true;
+		try
+		{
+			NewRun();
+			scene = new FarmScene();
+			scene.Build(folder, "player1");
+			Game.gameName = "other";
+			scene.WaitLoaded();
+			Achives.Connect();
+			PlayerItems.AddItem("stone", 10, null, false, false);
+			Assert.DoesNotContain("ERROR", Logged(() => Run(1.1f)));
+			Assert.False(Completed("ach_stone"));
+		}
+		finally
+		{
+			EngineHost.SignInAllowed = false;
+		}
+	}
+
+	[Fact]
 	public void BankGoodIsGrantedOnlyOnceThePurchaseIsPaid()
 	{
 		Start();
