@@ -28,6 +28,7 @@ public abstract class FarmTest : IDisposable
 	protected static void NewRun()
 	{
 		Profile.Loaded = false;
+		Profile.MyFarm = false;
 		NetworkProfile.Loading = false;
 		Game.ErrorWhileLoading = false;
 		Control.GUIClick = false;
