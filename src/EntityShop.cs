@@ -488,8 +488,8 @@ public class EntityShop : EntityBase
 			if (state.AutoChangeType == changeViewType.RANDOM)
 			{
 				// rn is between 0 and 99. Chances are summed in order, and the first situation
-				// whose running sum passes rn is chosen. If the chances sum to 100 or less, the
-				// first chanced item is the fallback.
+				// whose running sum passes rn is chosen. If the chances sum to less than 100, a
+				// roll past the sum falls back to the first chanced item.
 				int rn = Random.Range(0, 100);
 				int cv = 0;
 				SituationView last = null;
